@@ -1,0 +1,20 @@
+using System.Threading.Tasks;
+
+namespace MasterServerConnection.SignalR.ClubRequests
+{
+    public class ClubInvite : Request<string>
+    {
+        protected override string Method => "club_invite";
+        private int _inviteId;
+        public ClubInvite SetId(int id)
+        {
+            _inviteId = id;
+            return this;
+        }
+
+        protected override Task ConnectionSend()
+        {
+            return Connection.SendAsync(Method, _inviteId);
+        }
+    }
+}

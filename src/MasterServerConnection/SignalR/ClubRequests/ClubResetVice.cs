@@ -1,0 +1,20 @@
+using System.Threading.Tasks;
+
+namespace MasterServerConnection.SignalR.ClubRequests
+{
+    public class ClubResetVice: Request<string>
+    {
+        protected override string Method => "club_reset_vice";
+        private int _viseId;
+        public ClubResetVice SetId(int id)
+        {
+            _viseId = id;
+            return this;
+        }
+        
+        protected override Task ConnectionSend()
+        {
+            return Connection.SendAsync(Method, _viseId);
+        }
+    }
+}
