@@ -1,0 +1,16 @@
+// Stand-in for the learning toolkit's BehaviorParameters (Unity.MLAgents.Policies): the agent's team
+// and the sizes of its discrete action branches.
+using UnityEngine;
+
+namespace Unity.MLAgents.Policies
+{
+    public class BehaviorParameters : MonoBehaviour
+    {
+        public int TeamId;
+
+        /// <summary>
+        /// One entry per discrete branch: the number of values that branch can take.
+        /// </summary>
+        public int[] DiscreteBranchSizes = new int[0];
+    }
+}
