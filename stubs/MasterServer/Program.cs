@@ -8,13 +8,21 @@ namespace MasterServer
     {
         public static void Main(string[] args)
         {
+            Create(args).Run();
+        }
+
+        /// <summary>
+        /// The server, not yet started; tests start it on a loopback port of their own.
+        /// </summary>
+        public static WebApplication Create(string[] args)
+        {
             WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
             builder.Services.AddSignalR();
             builder.Services.AddSingleton<MasterState>();
 
             WebApplication app = builder.Build();
             app.MapHub<MasterHub>("/api");
-            app.Run();
+            return app;
         }
     }
 }

@@ -54,7 +54,7 @@ namespace MasterServerConnection.SignalR
         {
             Menu.Loading.Show();
             _connection = new HubConnectionBuilder()
-                .WithUrl("http://203.0.113.10:5000/api")
+                .WithUrl(MasterAPI.API.Config.BaseURL)
                 .WithAutomaticReconnect()
                 .Build();
             

@@ -31,12 +31,13 @@ namespace UnityEngine
 
         internal void Attach(GameObject owner) => _gameObject = owner;
 
-        /// <summary>
-        /// Engine components copy their settings to a clone here; scripts copy their serialized fields.
-        /// </summary>
-        internal virtual void CopyTo(Component clone, Dictionary<object, object> map)
+        internal void CopyTo(Component clone, Dictionary<object, object> map)
         {
             CopyFields(this, clone, map);
+            if (this is Behaviour behaviour)
+            {
+                ((Behaviour)clone).enabled = behaviour.enabled;
+            }
         }
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();

@@ -139,6 +139,7 @@ namespace UnityEngine
         {
             var clone = new GameObject(name);
             Engine.RemoveRoot(clone);
+            clone.IsAsset = true;
             clone._activeSelf = _activeSelf;
             clone.layer = layer;
             clone.tag = tag;
@@ -156,7 +157,6 @@ namespace UnityEngine
                 childClone.transform.SetParent(clone.transform, false);
             }
 
-            Engine.AddRoot(clone);
             return clone;
         }
     }

@@ -79,16 +79,18 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
             {
-                if (pair.Key is MonoBehaviour from)
-                {
-                    CopyFields(from, (MonoBehaviour)pair.Value, map);
-                }
-                else if (pair.Key is Component c && c is not Transform)
+                if (pair.Key is Component c && c is not Transform)
                 {
                     c.CopyTo((Component)pair.Value, map);
                 }
             }
 
+            foreach (Transform t in clone.transform.SelfAndDescendants())
+            {
+                t.gameObject.IsAsset = false;
+            }
+
+            Engine.AddRoot(clone);
             if (parent != null)
             {
                 clone.transform.SetParent(parent, worldPositionStays);
@@ -99,13 +101,13 @@ namespace UnityEngine
             return original is GameObject ? (T)(Object)clone : (T)map[original];
         }
 
-        internal static IEnumerable<FieldInfo> SerializedFields(Type type, Type stopAt)
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type, Type stopAt, bool all = false)
         {
             for (Type t = type; t != null && t != stopAt && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if (all || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                     {
                         yield return f;
                     }
@@ -113,15 +115,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void CopyFields(object from, object to, Dictionary<object, object> map)
+        /// <summary>
+        /// Scripts copy their serialized fields; the engine's own components copy all their settings.
+        /// </summary>
+        internal static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
-            foreach (FieldInfo f in SerializedFields(from.GetType(), typeof(MonoBehaviour)))
+            bool script = from is MonoBehaviour;
+            foreach (FieldInfo f in SerializedFields(from.GetType(), script ? typeof(MonoBehaviour) : typeof(Component), !script))
             {
-                if (f.IsInitOnly && f.IsStatic)
-                {
-                    continue;
-                }
-
                 f.SetValue(to, Remap(f.GetValue(from), map));
             }
         }
