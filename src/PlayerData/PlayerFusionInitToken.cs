@@ -10,7 +10,7 @@ namespace PlayerData
     public class PlayerFusionInitToken : NetworkBehaviour
     {
         [Networked]
-        private NetworkString<_64> Token { get; set; }
+        public NetworkString<_64> Token { get; private set; }
 
         public static event UnityEngine.Events.UnityAction<PlayerFusionInitToken> Received;
 

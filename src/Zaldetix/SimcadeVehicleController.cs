@@ -56,7 +56,7 @@ namespace Zaldetix {
         private bool VehicleIsGrounded { get; set; }
         
         [Networked, HideInInspector] 
-        private Vector3 LocalVehicleVelocity { get; set; }
+        public Vector3 LocalVehicleVelocity { get; private set; }
 
         [Networked, HideInInspector]
         public Quaternion BodyLocalRotation { get; set; }

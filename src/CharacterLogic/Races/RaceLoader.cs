@@ -11,7 +11,7 @@ namespace CharacterLogic.Races
     public class RaceLoader : NetworkBehaviour
     {
         [SerializeField] private Transform _position;
-        [SerializeField][Networked] private RaceRequestData CurrentRace { get; set; }
+        [SerializeField][Networked] public RaceRequestData CurrentRace { get; set; }
 
         private bool _loading;
         [ContextMenu("Test")]

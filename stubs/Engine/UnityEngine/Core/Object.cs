@@ -199,25 +199,16 @@ namespace UnityEngine
             }
         }
 
-        public static T FindObjectOfType<T>() where T : Object
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-
-                foreach (Component c in go.Components)
-                {
-                    if (c is T t && (c is not Behaviour b || b.enabled))
-                    {
-                        return t;
-                    }
-                }
-            }
-
-            return null;
+            return Engine.SceneObjects()
+                .Where(go => go.activeInHierarchy)
+                .SelectMany(go => go.Components)
+                .Where(c => !c.IsDestroyed && (c is not Behaviour b || b.enabled))
+                .OfType<T>()
+                .ToArray();
         }
     }
 }
