@@ -26,6 +26,7 @@ namespace Player
         {
             Options = options;
             Application.isBatchMode = options.BatchMode;
+            Time.fixedDeltaTime = FrameTime;
             if (options.DataPath != null)
             {
                 PlayerPrefs.DataPath = options.DataPath;

@@ -21,6 +21,9 @@ namespace Player
             _options = options;
             SceneManager.Register("Boot", Boot);
             SceneManager.Register("Login", Login);
+            SceneManager.Register("City", City);
+            SceneManager.Register("Sumo", Sumo);
+            SceneManager.Register("Training", Training);
         }
 
         private static void Boot()

@@ -34,7 +34,7 @@ namespace Menu
 
         private void        OnEnable()
         {
-            if (LocalData.User.Nickname != "")
+            if (!string.IsNullOrEmpty(LocalData.User.Nickname))
             {
                 _continueAs.gameObject.SetActive(true);
                 _continueAs.text = $"continue as {LocalData.User.Nickname}";

@@ -36,12 +36,12 @@ namespace Menu
 
         public void LoadCurrent(SkinData data, CharacterLogic.Skin.SkinLoader skinLoader)
         {
-            // Sex is limited to 0 or 1. Other parts ask the skin loader for their limit, passing
-            // true when Sex is not 1.
+            // Sex is limited to 0 or 1. Other parts ask the skin loader for their number of
+            // choices, passing true when Sex is not 1; the highest value is one less.
             if (_skinPartType == SkinPartType.Sex)
                 _max = 1;
             else
-                _max = skinLoader.GetMax(data.GetByType(SkinPartType.Sex) != 1, _skinPartType);
+                _max = skinLoader.GetMax(data.GetByType(SkinPartType.Sex) != 1, _skinPartType) - 1;
             _current = data.GetByType(_skinPartType);
             ValueChanged();
         }

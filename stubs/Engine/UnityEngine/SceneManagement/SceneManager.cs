@@ -38,8 +38,13 @@ namespace UnityEngine.SceneManagement
             _pending = name;
         }
 
-        internal static void LoadPending()
+        internal static void LoadPending(bool cancel = false)
         {
+            if (cancel)
+            {
+                _pending = null;
+            }
+
             if (_pending == null)
             {
                 return;

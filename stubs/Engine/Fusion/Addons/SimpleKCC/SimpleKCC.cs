@@ -77,7 +77,7 @@ namespace Fusion.Addons.SimpleKCC
                 float travel = Mathf.Max(hit.distance - Skin, 0f);
                 position += move.normalized * travel;
                 move = Vector3.ProjectOnPlane(move.normalized * (move.magnitude - travel), hit.normal);
-                if (hit.normal.y > MinGroundNormalY && _verticalSpeed < 0f || hit.normal.y < -MinGroundNormalY && _verticalSpeed > 0f)
+                if ((hit.normal.y > MinGroundNormalY && _verticalSpeed < 0f) || (hit.normal.y < -MinGroundNormalY && _verticalSpeed > 0f))
                 {
                     _verticalSpeed = 0f;
                 }
