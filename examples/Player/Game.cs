@@ -67,7 +67,7 @@ namespace Player
                 case "wait":
                     return float.Parse(words[1], CultureInfo.InvariantCulture);
                 case "click":
-                    Click(Find(words[1]));
+                    Click(Find(words[1], TakesPointer));
                     break;
                 case "press":
                     Press(Find(words[1]));
@@ -138,11 +138,16 @@ namespace Player
         /// <summary>
         /// An object's path, or the end of it; the first active match.
         /// </summary>
-        public static GameObject Find(string name)
+        public static GameObject Find(string name, Func<GameObject, bool> accepts = null)
         {
-            return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && (Path(go) == name || Path(go).EndsWith("/" + name)))
+            return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && (Path(go) == name || Path(go).EndsWith("/" + name)) && (accepts == null || accepts(go)))
                 ?? throw new ArgumentException($"No active object {name}");
         }
+
+        /// <summary>
+        /// A pointer reaches only what takes raycasts: a text with raycastTarget off lets the click through.
+        /// </summary>
+        private static bool TakesPointer(GameObject go) => go.GetComponent<TMP_Text>()?.raycastTarget ?? true;
 
         public static string Path(GameObject go)
         {
