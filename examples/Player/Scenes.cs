@@ -55,7 +55,9 @@ namespace Player
             GameObject menu = Obj("Menu", canvas.transform, false);
             GameObject editor = Obj("CharacterCreator", canvas.transform, false);
 
-            auth.Add<AuthPanel>("_menuPanel", menu, "_loginGuest", Button("LoginGuest", auth.transform), "_continueAs", Text("ContinueAs", auth.transform));
+            var loginGuest = Button("LoginGuest", auth.transform);
+            Text("Label", loginGuest.transform, "Login as guest");
+            auth.Add<AuthPanel>("_menuPanel", menu, "_loginGuest", loginGuest, "_continueAs", Text("ContinueAs", auth.transform));
 
             Button(name: "Edit", parent: menu.transform, onClick: () =>
             {
