@@ -26,10 +26,6 @@ namespace MasterServer
         {
             return Answer("set_token", () =>
             {
-                if (string.IsNullOrEmpty(deviceId))
-                {
-                    throw new Refusal("The device id is empty");
-                }
                 Context.Items[DeviceKey] = deviceId;
                 return "Device " + deviceId + " set";
             });
@@ -74,7 +70,7 @@ namespace MasterServer
         [HubMethodName("chat_load")]
         public Task ChatLoad(int roomId)
         {
-            return Answer("chat_load", () => _state.LoadChat(Device, roomId));
+            return Answer("chat_load", () => _state.LoadChat(roomId));
         }
 
         /// <summary>
@@ -84,10 +80,10 @@ namespace MasterServer
         public async Task ChatSend(string message, int roomId)
         {
             string pushed = null;
-            string answer = _state.Run("chat_send", Device, () =>
+            string answer = _state.Run("chat_send", () =>
             {
                 ChatMessage sent = _state.SendChat(Device, message, roomId);
-                pushed = _state.ToJson(sent, 0);
+                pushed = _state.ToJson(sent);
                 return "Sent";
             });
             if (pushed != null)
@@ -159,7 +155,7 @@ namespace MasterServer
 
         private Task Answer(string method, Func<object> call)
         {
-            return Clients.Caller.SendAsync(method, _state.Run(method, Device, call));
+            return Clients.Caller.SendAsync(method, _state.Run(method, call));
         }
     }
 }

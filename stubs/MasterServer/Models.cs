@@ -25,14 +25,6 @@ namespace MasterServer
         public List<int> ClubInvitations = new List<int>();
         public int ClubId;
         public Club Club;
-
-        /// <summary>
-        /// Newtonsoft asks this before writing Token: only the user's own answers carry it.
-        /// </summary>
-        public bool ShouldSerializeToken()
-        {
-            return MasterState.IsViewer(this);
-        }
     }
 
     public class Club
@@ -80,7 +72,6 @@ namespace MasterServer
 
     public class ClubCreateDto
     {
-        public string Token;
         public string FullName;
         public string Logo;
         public string Tag;
@@ -91,8 +82,6 @@ namespace MasterServer
 
     public class ClubJoinDto
     {
-        public string Token;
         public int ClubId;
-        public bool Invited;
     }
 }
