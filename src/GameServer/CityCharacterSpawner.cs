@@ -25,6 +25,13 @@ namespace GameServer {
             PlayerFusionInitToken.Received += OnTokenReceived;
         }
 
+        /// <summary>
+        /// A spawner gone with its session (a server reloading City) no longer answers tokens.
+        /// </summary>
+        public override void Despawned(NetworkRunner runner, bool hasState) {
+            PlayerFusionInitToken.Received -= OnTokenReceived;
+        }
+
 
         public override void FixedUpdateNetwork() {
             if (!Runner.IsServer) {

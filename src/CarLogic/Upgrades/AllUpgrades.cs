@@ -14,18 +14,18 @@ namespace CarLogic.Upgrades
         [field: SerializeField] public List<CarUpgradeSo> All { get; private set; }
 
         /// <summary>
-        /// Each slot's value is used as a list index: with slots [0, 2] and three assets, slot 0 is
-        /// skipped and All[2] is applied. Values at or above the count are ignored. Upgrades apply
-        /// in slot order, each taking the previous result.
+        /// Each slot holds an upgrade ID, numbered from 1 in list order: with slots [0, 2] and three
+        /// assets, slot 0 is empty and All[1] is applied. IDs above the count are ignored. Upgrades
+        /// apply in slot order, each taking the previous result.
         /// </summary>
         public CarSettings GetUpgradedSettings(CarSettings basicSettings, NetworkArray<int> upgrades)
         {
             for (int i = 0; i < upgrades.Length; i++)
             {
                 var upgrade = upgrades.Get(i);
-                if (upgrade != 0 && upgrade < All.Count)
+                if (upgrade != 0 && upgrade <= All.Count)
                 {
-                    basicSettings = All[upgrade].Apply(basicSettings);
+                    basicSettings = All[upgrade - 1].Apply(basicSettings);
                 }
             }
 
