@@ -27,7 +27,7 @@ namespace Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = $"http://127.0.0.1:{port}/api";
-            _app = MasterServer.Program.Create(new[] { "--urls", $"http://127.0.0.1:{port}" });
+            _app = MasterServer.Program.Create(new[] { "--urls", $"http://127.0.0.1:{port}", "--Logging:LogLevel:Default=Warning" });
             _app.StartAsync().GetAwaiter().GetResult();
         }
 
