@@ -2,6 +2,7 @@
 // second of wall time, and reads typed commands that stand for the player's screen, keyboard and mouse.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 
@@ -44,7 +45,14 @@ namespace Player
                             break;
                         }
 
-                        waitUntil = clock.Elapsed.TotalSeconds + game.Command(line);
+                        try
+                        {
+                            waitUntil = clock.Elapsed.TotalSeconds + game.Command(line);
+                        }
+                        catch (Exception e) when (e is ArgumentException or InvalidOperationException or FormatException or IndexOutOfRangeException or KeyNotFoundException)
+                        {
+                            Console.WriteLine($"Command not done: {e.Message}");
+                        }
                     }
                 }
 

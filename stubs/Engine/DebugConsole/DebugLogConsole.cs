@@ -5,10 +5,6 @@ using System.Globalization;
 
 namespace IngameDebugConsole
 {
-    /// <summary>
-    /// Commands typed into the in-game console: each has a name, a description and an action
-    /// taking one argument, given on the command line after the name.
-    /// </summary>
     public static class DebugLogConsole
     {
         private sealed class Command
@@ -24,9 +20,6 @@ namespace IngameDebugConsole
         private static readonly Dictionary<string, Command> Commands =
             new Dictionary<string, Command>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>
-        /// Registers a command with one argument of type T; a command of the same name is replaced.
-        /// </summary>
         public static void AddCommand<T>(string command, string description, Action<T> method)
         {
             if (string.IsNullOrWhiteSpace(command))
@@ -55,9 +48,7 @@ namespace IngameDebugConsole
 
         /// <summary>
         /// Runs a typed line such as "SetServer Moscow": the first word names the command, the rest
-        /// of the line is its argument, converted to the command's type with the invariant culture.
-        /// An unknown command, a missing or unconvertible argument, or a failing action is reported
-        /// on the console and gives false.
+        /// is its argument; a failure is reported on the console and gives false.
         /// </summary>
         public static bool ExecuteCommand(string line)
         {

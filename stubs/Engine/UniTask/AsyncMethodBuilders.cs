@@ -1,64 +1,11 @@
-// Stand-in for Cysharp.Threading.Tasks' async method builders for UniTask, UniTask<T> and UniTaskVoid (the async library).
+// Stand-in for Cysharp.Threading.Tasks' async method builders for UniTask<T> and UniTaskVoid (the async library).
 using System;
 using System.Runtime.CompilerServices;
 
 namespace Cysharp.Threading.Tasks
 {
     /// <summary>
-    /// Builds the UniTask of an async method by handing every step to AsyncTaskMethodBuilder.
-    /// </summary>
-    public struct AsyncUniTaskMethodBuilder
-    {
-        private AsyncTaskMethodBuilder _inner;
-
-        public static AsyncUniTaskMethodBuilder Create()
-        {
-            AsyncUniTaskMethodBuilder builder = new AsyncUniTaskMethodBuilder();
-            builder._inner = AsyncTaskMethodBuilder.Create();
-            return builder;
-        }
-
-        public UniTask Task => new UniTask(_inner.Task);
-
-        public void Start<TStateMachine>(ref TStateMachine stateMachine)
-            where TStateMachine : IAsyncStateMachine
-        {
-            _inner.Start(ref stateMachine);
-        }
-
-        public void SetStateMachine(IAsyncStateMachine stateMachine)
-        {
-            _inner.SetStateMachine(stateMachine);
-        }
-
-        public void SetResult()
-        {
-            _inner.SetResult();
-        }
-
-        public void SetException(Exception exception)
-        {
-            _inner.SetException(exception);
-        }
-
-        public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : INotifyCompletion
-            where TStateMachine : IAsyncStateMachine
-        {
-            _inner.AwaitOnCompleted(ref awaiter, ref stateMachine);
-        }
-
-        public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : ICriticalNotifyCompletion
-            where TStateMachine : IAsyncStateMachine
-        {
-            _inner.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
-        }
-    }
-
-    /// <summary>
-    /// Builds the UniTask&lt;T&gt; of an async method by handing every step to
-    /// AsyncTaskMethodBuilder&lt;T&gt;.
+    /// Builds the UniTask&lt;T&gt; of an async method by handing every step to AsyncTaskMethodBuilder&lt;T&gt;.
     /// </summary>
     public struct AsyncUniTaskMethodBuilder<T>
     {

@@ -6,11 +6,9 @@ using System.Threading.Tasks;
 namespace Cysharp.Threading.Tasks
 {
     /// <summary>
-    /// An awaitable operation without a result, handed on to a System.Threading.Tasks.Task.
-    /// Awaiting it resumes on the SynchronizationContext current at the await, as awaiting a Task
-    /// does. The default value is an operation that has already completed.
+    /// An awaitable operation without a result, handed on to a Task; awaiting it resumes on the
+    /// SynchronizationContext current at the await. The default value has already completed.
     /// </summary>
-    [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder))]
     public readonly struct UniTask
     {
         private readonly Task _task;
@@ -20,9 +18,6 @@ namespace Cysharp.Threading.Tasks
             _task = task;
         }
 
-        /// <summary>
-        /// Completes after the given time.
-        /// </summary>
         public static UniTask Delay(TimeSpan delay)
         {
             return new UniTask(Task.Delay(delay));
@@ -62,7 +57,7 @@ namespace Cysharp.Threading.Tasks
     }
 
     /// <summary>
-    /// An awaitable operation with a result, handed on to a Task&lt;T&gt;. The default value has
+    /// An awaitable operation with a result, handed on to a Task&lt;T&gt;; the default value has
     /// completed with default(T).
     /// </summary>
     [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder<>))]

@@ -11,11 +11,6 @@ namespace Fusion
         private static string _roomName = "";
 
         /// <summary>
-        /// The room the next session starts in.
-        /// </summary>
-        public static string RoomName => _roomName;
-
-        /// <summary>
         /// The scene a player's client opens after ShutdownAll: the boot scene unless set.
         /// </summary>
         public string InitialScenePath { get; set; } = "Boot";

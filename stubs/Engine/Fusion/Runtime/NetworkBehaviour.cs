@@ -5,9 +5,6 @@ namespace Fusion
 {
     public class NetworkBehaviour : MonoBehaviour
     {
-        /// <summary>
-        /// The NetworkObject on this object or a parent, set when the runner binds it.
-        /// </summary>
         public NetworkObject Object { get; internal set; }
 
         public NetworkRunner Runner => Object == null ? null : Object.Runner;

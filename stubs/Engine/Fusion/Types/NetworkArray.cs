@@ -12,7 +12,7 @@ namespace Fusion
         private readonly T[] _items;
 
         /// <summary>
-        /// Creates the storage: length slots, each holding default(T).
+        /// Made by the runner for each [Networked, Capacity(n)] property.
         /// </summary>
         public NetworkArray(int length)
         {

@@ -23,24 +23,11 @@ namespace Fusion
             }
         }
 
-        public void Set<T>(T button, bool state) where T : struct, Enum
-        {
-            Set(ToIndex(button), state);
-        }
-
         public bool IsSet(int button)
         {
             return (_bits & Mask(button)) != 0;
         }
 
-        public bool IsSet<T>(T button) where T : struct, Enum
-        {
-            return IsSet(ToIndex(button));
-        }
-
-        /// <summary>
-        /// True when the button is down now and was up in the previous buttons.
-        /// </summary>
         public bool WasPressed(NetworkButtons previous, int button)
         {
             return IsSet(button) && !previous.IsSet(button);

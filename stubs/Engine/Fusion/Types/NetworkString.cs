@@ -6,10 +6,8 @@ using System.Text;
 namespace Fusion
 {
     /// <summary>
-    /// A fixed-size string held inline: an int length followed by the characters, each a Unicode
-    /// code point in four bytes. TSize (_4 ... _64) is the character storage, so its size fixes the
-    /// capacity: NetworkString&lt;_16&gt; is 4 + 16 * 4 = 68 bytes. Longer strings are cut to the
-    /// capacity; unused characters stay zero, so equal strings are equal bit for bit.
+    /// A fixed-size string held inline: an int length, then one code point in four bytes per
+    /// character; TSize (_4 ... _64) is the storage and fixes the capacity. Longer strings are cut.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public unsafe struct NetworkString<TSize> : IEquatable<NetworkString<TSize>>
@@ -142,16 +140,6 @@ namespace Fusion
         public static bool operator !=(NetworkString<TSize> left, string right)
         {
             return !(left == right);
-        }
-
-        public static bool operator ==(string left, NetworkString<TSize> right)
-        {
-            return right == left;
-        }
-
-        public static bool operator !=(string left, NetworkString<TSize> right)
-        {
-            return !(right == left);
         }
     }
 }

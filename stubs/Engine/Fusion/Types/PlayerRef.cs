@@ -4,8 +4,7 @@ using System;
 namespace Fusion
 {
     /// <summary>
-    /// Names one player of a session. The default value is None (no player); a real player has
-    /// PlayerId 0 or more.
+    /// Names one player of a session; the default value is None.
     /// </summary>
     public readonly struct PlayerRef : IEquatable<PlayerRef>
     {
@@ -19,9 +18,6 @@ namespace Fusion
 
         public static PlayerRef None => default;
 
-        /// <summary>
-        /// The player with the given index (0 or more), whose PlayerId is that index.
-        /// </summary>
         public static PlayerRef FromIndex(int index)
         {
             if (index < 0)

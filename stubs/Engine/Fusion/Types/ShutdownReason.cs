@@ -1,9 +1,6 @@
 // Stand-in for Fusion's ShutdownReason (the networking engine).
 namespace Fusion
 {
-    /// <summary>
-    /// Why a session ended.
-    /// </summary>
     public enum ShutdownReason
     {
         Ok,

@@ -11,8 +11,6 @@ namespace Unity.MLAgents.Actuators
             _array = array;
         }
 
-        public int Length => _array.Length;
-
         public T this[int index]
         {
             get => _array[index];

@@ -8,9 +8,6 @@ namespace Unity.MLAgents.Policies
     {
         public int TeamId;
 
-        /// <summary>
-        /// One entry per discrete branch: the number of values that branch can take.
-        /// </summary>
         public int[] DiscreteBranchSizes = new int[0];
     }
 }

@@ -23,22 +23,10 @@ namespace UnityEngine
             this.a = a;
         }
 
-        /// <summary>
-        /// An opaque colour (alpha 1).
-        /// </summary>
-        public Color(float r, float g, float b)
-            : this(r, g, b, 1f)
-        {
-        }
-
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
-
-        public static bool operator ==(Color x, Color y) => x.Equals(y);
-
-        public static bool operator !=(Color x, Color y) => !x.Equals(y);
 
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
 

@@ -28,15 +28,6 @@ namespace UnityEngine
             Console.Error.WriteLine("Exception: " + (exception == null ? "Null" : exception.ToString()));
         }
 
-        /// <summary>
-        /// The engine draws this line in the editor's scene view only; a player run has no such view,
-        /// so nothing is drawn.
-        /// </summary>
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-            // Editor-only drawing: nothing to draw outside the editor.
-        }
-
         private static string Text(object message)
         {
             return message == null ? "Null" : message.ToString();

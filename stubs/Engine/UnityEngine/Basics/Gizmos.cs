@@ -1,10 +1,6 @@
 // Stand-in for the engine's Gizmos (UnityEngine): editor-only scene drawing.
 namespace UnityEngine
 {
-    /// <summary>
-    /// Gizmos are drawn in the editor's scene view only; a player run has no such view, so the Draw
-    /// calls draw nothing. The colour is kept as set.
-    /// </summary>
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;

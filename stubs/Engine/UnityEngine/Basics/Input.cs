@@ -5,27 +5,19 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// What the player is pressing. The example drives it between frames through SetKey,
-    /// SetMousePosition and SetTouches; scripts read it.
+    /// What the player is pressing, set by the example between frames (`key KEY down|up`, `mouse X Y`).
     /// </summary>
     public static class Input
     {
         private static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
-        private static Touch[] _touches = Array.Empty<Touch>();
 
-        /// <summary>
-        /// The mouse pointer in screen pixels (z is 0). Set by the example.
-        /// </summary>
         public static Vector3 mousePosition { get; private set; }
 
         /// <summary>
-        /// The fingers on the screen this frame: none on a desktop unless the example sets some.
+        /// The example is a desktop player: no fingers on the screen.
         /// </summary>
-        public static Touch[] touches => (Touch[])_touches.Clone();
+        public static Touch[] touches => Array.Empty<Touch>();
 
-        /// <summary>
-        /// True while the key or mouse button is held down.
-        /// </summary>
         public static bool GetKey(KeyCode key)
         {
             return Held.Contains(key);
@@ -48,9 +40,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Set by the example (`key KEY down|up`, and the mouse buttons as Mouse0..Mouse2).
-        /// </summary>
         public static void SetKey(KeyCode key, bool down)
         {
             if (down)
@@ -63,20 +52,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Set by the example (`mouse X Y`).
-        /// </summary>
         public static void SetMousePosition(Vector3 position)
         {
             mousePosition = position;
-        }
-
-        /// <summary>
-        /// Set by the example or a test: the fingers on the screen from now on (none when called empty).
-        /// </summary>
-        public static void SetTouches(params Touch[] fingers)
-        {
-            _touches = fingers == null ? Array.Empty<Touch>() : (Touch[])fingers.Clone();
         }
 
         private static float Axis(KeyCode positive, KeyCode positiveAlternative, KeyCode negative, KeyCode negativeAlternative)

@@ -4,9 +4,8 @@ using System;
 namespace UnityEngine
 {
     /// <summary>
-    /// A set of the 32 layers as bits (layer n is bit n), convertible to and from int. The layer names
-    /// are the engine's built-in ones (Default 0, TransparentFX 1, Ignore Raycast 2, Water 4, UI 5) and
-    /// the project's own, which the example sets up as project settings through SetLayerName.
+    /// Layer n is bit n. Layers 0, 1, 2, 4 and 5 have the engine's built-in names; the example names
+    /// the project's own through SetLayerName.
     /// </summary>
     public struct LayerMask : IEquatable<LayerMask>
     {
@@ -15,12 +14,6 @@ namespace UnityEngine
         private static readonly string[] Names = BuiltInNames();
 
         private int _mask;
-
-        public int value
-        {
-            get => _mask;
-            set => _mask = value;
-        }
 
         public static implicit operator int(LayerMask mask) => mask._mask;
 
@@ -66,8 +59,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Project settings, set by the example: names one of the project's layers (3 or 6 to 31), or
-        /// clears its name with null or "". The built-in layers keep their names.
+        /// Names one of the project's layers (3 or 6 to 31), or clears its name with null or "".
         /// </summary>
         public static void SetLayerName(int layer, string name)
         {

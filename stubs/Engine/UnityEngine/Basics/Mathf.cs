@@ -8,24 +8,17 @@ namespace UnityEngine
     /// </summary>
     public static class Mathf
     {
-        /// <summary>
-        /// Degrees per radian (about 57.29578).
-        /// </summary>
         public const float Rad2Deg = 180f / MathF.PI;
 
         public const float Deg2Rad = MathF.PI / 180f;
 
         public static float Abs(float f) => MathF.Abs(f);
 
-        public static int Abs(int value) => Math.Abs(value);
-
         public static float Tan(float f) => MathF.Tan(f);
 
         public static float Atan(float f) => MathF.Atan(f);
 
         public static float Min(float a, float b) => a < b ? a : b;
-
-        public static int Min(int a, int b) => a < b ? a : b;
 
         public static float Max(float a, float b) => a > b ? a : b;
 
@@ -58,9 +51,6 @@ namespace UnityEngine
 
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 
-        /// <summary>
-        /// a + (b - a) * t with t clamped to 0..1.
-        /// </summary>
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
         /// <summary>

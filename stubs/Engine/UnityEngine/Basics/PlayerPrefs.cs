@@ -6,9 +6,8 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     /// <summary>
-    /// Keys and string values kept as a JSON object in the file PlayerPrefs.json under DataPath.
-    /// Every SetString writes the file at once (through a temporary file, then a rename), so nothing
-    /// is lost when the program stops.
+    /// Keys and string values kept as a JSON object in PlayerPrefs.json under DataPath; every SetString
+    /// writes the file at once.
     /// </summary>
     public static class PlayerPrefs
     {
@@ -19,8 +18,7 @@ namespace UnityEngine
         private static Dictionary<string, string> _values;
 
         /// <summary>
-        /// The folder of the prefs file; Application.persistentDataPath until set. Set by the example
-        /// from its --data option. Setting it drops what was read, and the next call reads the new folder.
+        /// Set by the example from its --data option; setting it drops what was read.
         /// </summary>
         public static string DataPath
         {
@@ -41,17 +39,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// The value kept under the key, or "" when there is none.
-        /// </summary>
         public static string GetString(string key)
         {
             return GetString(key, "");
         }
 
-        /// <summary>
-        /// The value kept under the key, or defaultValue when there is none.
-        /// </summary>
         public static string GetString(string key, string defaultValue)
         {
             lock (Gate)
@@ -60,9 +52,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Keeps the value under the key and writes the file.
-        /// </summary>
         public static void SetString(string key, string value)
         {
             lock (Gate)

@@ -155,9 +155,6 @@ namespace UnityEngine
             return Normalized(q);
         }
 
-        /// <summary>
-        /// The opposite turn.
-        /// </summary>
         public static Quaternion Inverse(Quaternion rotation)
         {
             float norm = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;
@@ -222,19 +219,12 @@ namespace UnityEngine
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
 
-        /// <summary>
-        /// The point turned by the rotation.
-        /// </summary>
         public static Vector3 operator *(Quaternion rotation, Vector3 point)
         {
             Vector3 q = new Vector3(rotation.x, rotation.y, rotation.z);
             Vector3 t = 2f * Vector3.Cross(q, point);
             return point + rotation.w * t + Vector3.Cross(q, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w;
-
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
         public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
 

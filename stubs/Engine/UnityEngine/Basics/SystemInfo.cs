@@ -10,8 +10,7 @@ namespace UnityEngine
         private static string _deviceUniqueIdentifier;
 
         /// <summary>
-        /// The same on every run on one machine for one user: the SHA-1 of the machine name and the
-        /// user name, as 40 lower-case hex digits.
+        /// The SHA-1 of the machine and user names, so the same on every run.
         /// </summary>
         public static string deviceUniqueIdentifier
         {

@@ -5,39 +5,19 @@ namespace UnityEngine
 {
     /// <summary>
     /// Set by the frame loop (Engine.Frame): Advance at the start of each frame, BeginFixedStep and
-    /// EndFixedStep around each fixed step. Inside a fixed step deltaTime is fixedDeltaTime and time is
-    /// the fixed-step clock, as scripts expect in FixedUpdate.
+    /// EndFixedStep around each fixed step, inside which deltaTime is fixedDeltaTime.
     /// </summary>
     public static class Time
     {
         private static float _frameDeltaTime;
-        private static float _frameTime;
-        private static float _fixedTime;
         private static bool _inFixedStep;
 
-        /// <summary>
-        /// Seconds since the last frame (or the fixed step's length inside a fixed step).
-        /// </summary>
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _frameDeltaTime;
 
-        /// <summary>
-        /// The length of a fixed step in seconds; 0.02 unless set.
-        /// </summary>
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        /// <summary>
-        /// Seconds since the first frame began (the fixed-step clock inside a fixed step).
-        /// </summary>
-        public static float time => _inFixedStep ? _fixedTime : _frameTime;
-
-        /// <summary>
-        /// The number of frames begun so far.
-        /// </summary>
         public static int frameCount { get; private set; }
 
-        /// <summary>
-        /// Set by the frame loop: a new frame of the given length begins.
-        /// </summary>
         public static void Advance(float frameDeltaTime)
         {
             if (frameDeltaTime < 0f)
@@ -46,22 +26,14 @@ namespace UnityEngine
             }
 
             _frameDeltaTime = frameDeltaTime;
-            _frameTime += frameDeltaTime;
             frameCount++;
         }
 
-        /// <summary>
-        /// Set by the frame loop: a fixed step begins and the fixed clock moves on by fixedDeltaTime.
-        /// </summary>
         public static void BeginFixedStep()
         {
             _inFixedStep = true;
-            _fixedTime += fixedDeltaTime;
         }
 
-        /// <summary>
-        /// Set by the frame loop: the fixed step is over and the frame's values apply again.
-        /// </summary>
         public static void EndFixedStep()
         {
             _inFixedStep = false;

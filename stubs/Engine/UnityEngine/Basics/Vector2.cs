@@ -5,9 +5,6 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// Two floats (8 bytes, in order). Converts implicitly to and from Vector3 (z dropped / z = 0).
-    /// </summary>
     [Serializable]
     [StructLayout(LayoutKind.Sequential)]
     public struct Vector2 : IEquatable<Vector2>
@@ -65,17 +62,9 @@ namespace UnityEngine
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-
-        public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
-
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
         public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
 
@@ -83,9 +72,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => HashCode.Combine(x, y);
 
-        /// <summary>
-        /// Two decimals, invariant culture: "(1.00, 2.00)".
-        /// </summary>
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);

@@ -62,9 +62,6 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        /// <summary>
-        /// Component-wise product.
-        /// </summary>
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -116,9 +113,6 @@ namespace UnityEngine
             return vector - Project(vector, planeNormal);
         }
 
-        /// <summary>
-        /// Linear interpolation with t clamped to 0..1.
-        /// </summary>
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -155,14 +149,6 @@ namespace UnityEngine
 
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
-        /// <summary>
-        /// A Vector2 becomes a Vector3 with z = 0.
-        /// </summary>
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-
-        /// <summary>
-        /// A Vector3 becomes a Vector2 by dropping z.
-        /// </summary>
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
         public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
@@ -171,9 +157,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => HashCode.Combine(x, y, z);
 
-        /// <summary>
-        /// Two decimals, invariant culture: "(1.00, 2.50, 3.00)".
-        /// </summary>
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);

@@ -5,9 +5,6 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    /// <summary>
-    /// Four floats (16 bytes, in order); the skid mark sections keep their tangent in one.
-    /// </summary>
     [Serializable]
     [StructLayout(LayoutKind.Sequential)]
     public struct Vector4 : IEquatable<Vector4>
@@ -27,19 +24,12 @@ namespace UnityEngine
 
         public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
 
-        public static bool operator ==(Vector4 a, Vector4 b) => a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w;
-
-        public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
-
         public bool Equals(Vector4 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
 
         public override bool Equals(object obj) => obj is Vector4 other && Equals(other);
 
         public override int GetHashCode() => HashCode.Combine(x, y, z, w);
 
-        /// <summary>
-        /// Two decimals, invariant culture: "(1.00, 2.00, 3.00, 4.00)".
-        /// </summary>
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);

@@ -28,19 +28,11 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        /// <summary>
-        /// The pointer's screen position now.
-        /// </summary>
         public Vector2 position { get; set; }
 
         /// <summary>
         /// The screen position where the pointer went down.
         /// </summary>
         public Vector2 pressPosition { get; set; }
-
-        /// <summary>
-        /// The pointer's movement since the last event.
-        /// </summary>
-        public Vector2 delta { get; set; }
     }
 }

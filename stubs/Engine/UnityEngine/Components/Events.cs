@@ -31,8 +31,6 @@ namespace UnityEngine.Events
 
         protected void RemoveCall(Delegate call) => _calls.Remove(call);
 
-        public void RemoveAllListeners() => _calls.Clear();
-
         /// <summary>
         /// The persistent listeners, bound to their objects by name, then the runtime ones.
         /// </summary>
@@ -64,8 +62,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => AddCall(call);
 
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
-
         public void AddPersistentListener(UnityAction call) => AddPersistent(call);
 
         public void Invoke()
@@ -78,31 +74,11 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
-
-        public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in Listeners<UnityAction<T0>>())
-            {
-                call(arg0);
-            }
-        }
-    }
-
-    [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
 
         public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-
-        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
 
         public void Invoke(T0 arg0, T1 arg1)
         {

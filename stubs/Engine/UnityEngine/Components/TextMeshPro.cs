@@ -1,5 +1,4 @@
-// Stand-in for the text library's components (TMPro): TMP_Text with its two concrete kinds,
-// TMP_InputField and TMP_Dropdown.
+// Stand-in for the text library's components (TMPro): TMP_Text, TextMeshProUGUI, TMP_InputField and TMP_Dropdown.
 using UnityEngine;
 
 namespace TMPro
@@ -18,17 +17,7 @@ namespace TMPro
         public bool raycastTarget { get; set; } = true;
     }
 
-    /// <summary>
-    /// Text on a canvas.
-    /// </summary>
     public class TextMeshProUGUI : TMP_Text
-    {
-    }
-
-    /// <summary>
-    /// Text in the world.
-    /// </summary>
-    public class TextMeshPro : TMP_Text
     {
     }
 
@@ -57,9 +46,6 @@ namespace TMPro
 
     public class TMP_Dropdown : Behaviour
     {
-        /// <summary>
-        /// The index of the chosen option.
-        /// </summary>
         public int value { get; set; }
     }
 }

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         internal bool WaitsForEndOfFrame { get; private set; }
 
-        internal bool Done => _stack.Count == 0;
-
         /// <summary>
         /// Runs the routine to its next yield; a yielded routine runs nested until it ends.
         /// </summary>

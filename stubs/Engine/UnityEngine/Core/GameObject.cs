@@ -98,12 +98,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => Components.FirstOrDefault(c => !c.IsDestroyed && type.IsInstanceOfType(c));
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => Components.Where(c => !c.IsDestroyed).OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -132,8 +126,6 @@ namespace UnityEngine
 
             return default;
         }
-
-        public bool CompareTag(string value) => tag == value;
 
         internal GameObject CloneHierarchy(Dictionary<object, object> map)
         {

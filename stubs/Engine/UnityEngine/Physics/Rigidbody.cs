@@ -8,8 +8,7 @@ namespace UnityEngine
     {
         Force,
         Acceleration,
-        Impulse,
-        VelocityChange
+        Impulse
     }
 
     public class Rigidbody : Component
@@ -112,9 +111,6 @@ namespace UnityEngine
                     break;
                 case ForceMode.Impulse:
                     rate += amount / resistance;
-                    break;
-                default:
-                    rate += amount;
                     break;
             }
         }

@@ -6,9 +6,6 @@ namespace Fusion.Addons.Physics
 {
     public class NetworkRigidbody3D : NetworkBehaviour
     {
-        /// <summary>
-        /// The body stops: no velocity, no turning.
-        /// </summary>
         public void ResetRigidbody()
         {
             Rigidbody body = GetComponent<Rigidbody>();
@@ -16,9 +13,6 @@ namespace Fusion.Addons.Physics
             body.angularVelocity = Vector3.zero;
         }
 
-        /// <summary>
-        /// The object and its body are put at the pose at once.
-        /// </summary>
         public void Teleport(Vector3 position, Quaternion rotation)
         {
             transform.SetPositionAndRotation(position, rotation);
