@@ -31,12 +31,7 @@ namespace Tests
 
         private TestGame LogIn()
         {
-            var game = new TestGame(_server.Url);
-            game.Run("wait 0.1");
-            game.Until(() => !Loading.IsActive());
-            game.Run("click LoginGuest");
-            game.Until(() => game.Shows("Welcome, "));
-            return game;
+            return new TestGame(_server.Url).LogIn();
         }
 
         private static void Play(TestGame game)

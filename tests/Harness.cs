@@ -65,6 +65,18 @@ namespace Tests
 
         public Game Game { get; }
 
+        /// <summary>
+        /// Once the master server is connected, logs in as a guest and waits for the menu's greeting.
+        /// </summary>
+        public TestGame LogIn()
+        {
+            Run("wait 0.1");
+            Until(() => !Menu.Loading.IsActive());
+            Run("click LoginGuest");
+            Until(() => Shows("Welcome, "));
+            return this;
+        }
+
         public string DataPath { get; }
 
         /// <summary>

@@ -233,11 +233,7 @@ namespace Tests
         /// </summary>
         private TestGame Enter(string token)
         {
-            var game = new TestGame(_server.Url, token: token);
-            game.Run("wait 0.1");
-            game.Until(() => !Menu.Loading.IsActive());
-            game.Run("click LoginGuest");
-            game.Until(() => Has("Play"));
+            TestGame game = new TestGame(_server.Url, token: token).LogIn();
             game.Run("click Play");
             game.Until(() => Has("ChatButton"));
             return game;

@@ -43,12 +43,7 @@ namespace Tests
         private TestGame Start()
         {
             Dispose();
-            var game = new TestGame(_server.Url);
-            game.Run("wait 0.1");
-            game.Until(() => !Loading.IsActive());
-            game.Run("click LoginGuest");
-            game.Until(() => game.Shows("Welcome, "));
-            return game;
+            return new TestGame(_server.Url).LogIn();
         }
 
         private static CharacterRoot Character(int userId) =>
