@@ -33,7 +33,10 @@ namespace Tests
 
         public string Url { get; }
 
-        public void Dispose() => _app.StopAsync().GetAwaiter().GetResult();
+        /// <summary>
+        /// Connections of clients gone with their tests are not waited for.
+        /// </summary>
+        public void Dispose() => _app.StopAsync(new CancellationTokenSource(TimeSpan.FromSeconds(1)).Token).GetAwaiter().GetResult();
     }
 
     [CollectionDefinition("Game")]
