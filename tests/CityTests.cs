@@ -42,12 +42,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// A new guest logged in on its own client: its token, for a peer to join with.
+        /// A new guest logged in on its own client, for a peer to join with its token.
         /// </summary>
-        private string NewPlayerToken()
+        private User NewPlayer()
         {
             using TestGame other = LogIn();
-            return LocalData.User.Token;
+            return LocalData.User;
         }
 
         private static CharacterRoot Me => CharacterRoot.Local;
@@ -63,7 +63,7 @@ namespace Tests
         [Fact]
         public void J10_J13_PlayerSpawnsAtTheSavedPositionUnderNicknameAndSkinAndAJoinedPlayerLeavesWithItsCar()
         {
-            string peer = NewPlayerToken();
+            User peer = NewPlayer();
             using TestGame game = LogIn();
             var skin = new SkinData { Sex = 1, Hair = 2 };
             bool saved = false;
@@ -86,12 +86,12 @@ namespace Tests
             Assert.True(Game.Find("Pedestrian/Skin/Female/Hair/Hair2").activeInHierarchy);
             Assert.False(game.Shows("Loading..."));
 
-            game.Run($"join {peer}");
+            game.Run($"join {peer.Token}");
             game.Until(() => Object.FindObjectsOfType<CharacterRoot>().Length == 2);
             CharacterRoot other = Object.FindObjectsOfType<CharacterRoot>().Single(c => c != Me);
             game.Frames(0.1f);
             Assert.False(other.HasInputAuthority);
-            Assert.Contains(other.GetComponentsInChildren<TMP_Text>(), t => t.name == "Nickname" && t.text == other.Data.NickName.ToString());
+            Assert.Contains(other.GetComponentsInChildren<TMP_Text>(), t => t.name == "Nickname" && t.text == peer.Nickname);
             other.FindAbility<CarSwitch>().SwitchToCar();
             CarRoot otherCar = other.Data.CurrentCar;
             game.Frames(0.1f);
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_KeysWalkTheJumpButtonJumpsAndAMouseDragTurnsTheCamera()
+        public void J11_KeysAndTheJoystickWalkTheJumpButtonJumpsAndAMouseDragTurnsTheCamera()
         {
             using TestGame game = LogIn();
             Play(game);
@@ -120,6 +120,10 @@ namespace Tests
             game.Run("release Jump", "wait 1");
             Assert.True(Me.KCC.IsGrounded);
             Assert.Equal(0f, Feet.y, 2);
+
+            float x = Feet.x;
+            game.Run("press Joystick", "drag Joystick 100 0", "wait 0.5", "release Joystick", "wait 0.5");
+            Assert.InRange(Feet.x - x, 2f, 8f);
 
             float yaw = Me.Camera.transform.eulerAngles.y;
             game.Run("mouse 0 0", "key Mouse0 down", "wait 0.05", "mouse 80 0", "wait 0.05", "key Mouse0 up", "mouse 300 0", "wait 0.05");
@@ -234,7 +238,7 @@ namespace Tests
         [Fact]
         public void J22_ABatchModeServerReloadsCityAfterAnOkOrTimeoutShutdownOnly()
         {
-            string peer = NewPlayerToken();
+            User peer = NewPlayer();
             using var game = new TestGame(_server.Url, build: "Gameserver", batchMode: true);
             NetworkRunner Running() => NetworkRunner.Instances.SingleOrDefault();
             game.Until(() => Running() != null);
@@ -250,7 +254,7 @@ namespace Tests
 
             // The reloaded City spawns a joining player once, the master server being connected.
             game.Until(() => !Loading.IsActive());
-            game.Run($"join {peer}");
+            game.Run($"join {peer.Token}");
             game.Until(() => Object.FindObjectOfType<CharacterRoot>() != null);
             game.Frames(0.5f);
             Assert.Single(Object.FindObjectsOfType<CharacterRoot>());

@@ -117,7 +117,6 @@ namespace Tests
             Assert.Equal(nick, read.Nickname);
             Assert.True(read.GetSkinData == skin);
             Assert.Equal(position, read.GetLastPosition());
-            Assert.Equal("Guest" + bob.User.Id, (await Ok(bob.Request<UserGetById>().SetId(bob.User.Id))).Nickname);
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// The game scenes are others' work: here each loads empty, so a request for it is seen as the active scene.
+        /// The game scenes load empty here: a request for one shows as the active scene.
         /// </summary>
         private static void EmptyGameScenes()
         {
@@ -49,12 +49,6 @@ namespace Tests
             game.Run("wait 0.1");
             game.Until(() => !Loading.IsActive());
             return game;
-        }
-
-        private static void Login(TestGame game)
-        {
-            game.Run("click LoginGuest");
-            game.Until(() => game.Shows("Welcome, "));
         }
 
         /// <summary>
@@ -136,7 +130,7 @@ namespace Tests
                 }
 
                 game.Run("click Okay");
-                Login(game);
+                game.LogIn();
             }
             finally
             {
@@ -150,7 +144,7 @@ namespace Tests
             using var game = Start();
             Assert.True(game.Shows("AuthPanel/LoginGuest/Label: Login as guest"));
             Assert.False(game.Shows("continue as"));
-            Login(game);
+            game.LogIn();
             string nickname = Regex.Match(string.Join("\n", game.Screen()), @"Welcome, (Guest\d+)!").Groups[1].Value;
             Assert.NotEqual("", nickname);
             Assert.False(Active("Canvas/AuthPanel"));
@@ -162,7 +156,7 @@ namespace Tests
             using var again = Start(game);
             Assert.True(again.Shows($"continue as {nickname}"));
             Assert.Equal("Moscow", PlayerLocalData.ServerName);
-            Login(again);
+            again.LogIn();
             Assert.True(again.Shows($"Welcome, {nickname}!"));
             again.Run("click Play", "wait 0.05");
             Assert.True(again.Shows("Loading..."));
@@ -175,12 +169,12 @@ namespace Tests
             string taken;
             using (var other = Start())
             {
-                Login(other);
+                other.LogIn();
                 taken = LocalData.User.Nickname;
             }
 
             using var game = Start();
-            Login(game);
+            game.LogIn();
             game.Run("click Edit");
             Assert.True(Active("CharacterCreator/Nickname"));
             Assert.False(Game.Find("Hair/Previous").GetComponent<UnityEngine.UI.Button>().interactable);
@@ -207,14 +201,15 @@ namespace Tests
             using var again = Start(game);
             Assert.Equal(3, LocalData.User.GetSkinData.Hair);
             Assert.Equal(1, LocalData.User.GetSkinData.Sex);
-            Login(again);
+            again.LogIn();
+            Assert.True(Active("Preview/Skin/Female/Hair/Hair3"));
             again.Run("click Edit", "click Hair/Previous", "click Done");
             again.Until(() => again.Shows("Welcome, "));
             again.Run("pause on");
 
             using var third = Start(again);
             Assert.Equal(2, LocalData.User.GetSkinData.Hair);
-            Login(third);
+            third.LogIn();
             string nickname = "Ann" + Guid.NewGuid().ToString("N").Substring(0, 8);
             third.Run("click Edit", $"type Nickname {nickname}", "click Done");
             third.Until(() => third.Shows($"Welcome, {nickname}!"));

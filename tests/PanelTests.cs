@@ -284,7 +284,6 @@ namespace Tests
 
             public Other(string url, string token)
             {
-                Token = token;
                 _hub = new HubConnectionBuilder().WithUrl(url).Build();
                 _hub.StartAsync().Wait();
                 Call("set_token", token);
@@ -293,8 +292,6 @@ namespace Tests
                 LoginToken = (string)user["Token"];
                 Nickname = (string)user["Nickname"];
             }
-
-            public string Token { get; }
 
             public int Id { get; }
 

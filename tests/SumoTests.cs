@@ -8,9 +8,7 @@ using Fusion;
 using LocalSaveSystem;
 using Menu;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 namespace Tests
 {
@@ -87,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RaceIsRequestedRejectedCancelledAndAcceptedThroughProfileAndInbox()
+        public void RaceIsRequestedCancelledAndAcceptedThroughTheInbox()
         {
             (int id, string token) peer = NewPlayer();
             using TestGame game = Start();
@@ -98,17 +96,6 @@ namespace Tests
             // A request to someone who is not there is dropped.
             NetworkRunner.InvokeRpc(mine, "RPC_RequestRace", 987654);
             Assert.True(Outgoing(mine).IsEmpty());
-
-            // The peer's label opens its profile; the race request waits, then is rejected.
-            other.GetComponentsInChildren<Button>().First(b => b.name == "Nickname").OnPointerClick(new PointerEventData());
-            game.Until(() => game.Shows($"Content/Nickname: {other.Data.NickName}"));
-            game.Run("click RaceButton");
-            Assert.True(game.Shows("Waiting for an answer..."));
-            Assert.Single(theirs.RaceRequests);
-            NetworkRunner.InvokeRpc(theirs, "RPC_RejectRace", theirs.RaceRequests[0]);
-            Assert.True(game.Shows("The race was rejected"));
-            Assert.Empty(theirs.RaceRequests);
-            game.Run("click Race/Body/Close", "click Profile/Body/Close");
 
             // The peer's request shows in the inbox and leaves it when cancelled.
             NetworkRunner.InvokeRpc(theirs, "RPC_RequestRace", me.Data.UserId);

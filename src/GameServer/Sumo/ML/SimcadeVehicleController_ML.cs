@@ -168,7 +168,7 @@ namespace GameServer.Sumo.ML
             Vector3 up = transform.up;
             _suspensionForce[wheel] = 0f;
 
-            if (!Physics.SphereCast(hardPoint + up * _wheelRadius, _wheelRadius, -up, out _wheelHits[wheel], _maxSpringDistance, -1))
+            if (!Physics.SphereCast(hardPoint + up * _wheelRadius, _wheelRadius, -up, out _wheelHits[wheel], _maxSpringDistance, -1, QueryTriggerInteraction.Ignore))
                 return false;
 
             RaycastHit hit = _wheelHits[wheel];
