@@ -105,7 +105,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return transform.SelfAndDescendants()
-                .Where(t => includeInactive || t.gameObject.activeInHierarchy || IsAsset)
+                .Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.GetComponents<T>())
                 .ToArray();
         }
