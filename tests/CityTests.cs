@@ -137,7 +137,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_J15_TheCarComesDrivesTurnsSkidsAndThePedestrianButtonBringsThePlayerBack()
+        public void J14_J15_TheCarComesDrivesBrakesTurnsSkidsAndThePedestrianButtonBringsThePlayerBack()
         {
             using TestGame game = LogIn();
             Play(game);
@@ -149,6 +149,9 @@ namespace Tests
             game.Run("key W down", "wait 4");
             Assert.InRange(Speed, 100f, 110f);
             Assert.True(car.transform.position.z > 50f);
+            game.Run("key W up", "key S down", "wait 0.5");
+            Assert.InRange(Speed, 30f, 80f);
+            game.Run("key S up", "key W down", "wait 2");
 
             game.Run("key D down", "wait 0.5", "key D up");
             float right = car.transform.eulerAngles.y;

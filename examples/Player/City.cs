@@ -234,7 +234,7 @@ namespace Player
             {
                 MaxSpeed = 30f,
                 Acceleration = 15f,
-                AccelerationCurve = Curve(0f, 1f, 0.8f, 1f, 1f, 0.5f),
+                AccelerationCurve = Curve(0f, 1f, 0.8f, 1f, 1f, 0f),
                 InclineAccelerationCurve = Curve(0f, 1f, 0.5f, 0f),
                 SpringForce = 15000f,
                 SpringDamper = 1500f,
