@@ -11,6 +11,7 @@ using MasterServerConnection.Models;
 using MasterServerConnection.SignalR.UserRequests;
 using Menu;
 using Player;
+using PlayerData;
 using RenroNor.Sim_Cade_Vehicle_Physics.Scripts.Skid;
 using TMPro;
 using UnityEngine;
@@ -93,8 +94,12 @@ namespace Tests
             Assert.False(other.HasInputAuthority);
             Assert.Contains(other.GetComponentsInChildren<TMP_Text>(), t => t.name == "Nickname" && t.text == peer.Nickname);
             other.FindAbility<CarSwitch>().SwitchToCar();
+            CarRoot firstCar = other.Data.CurrentCar;
+            // Called again, the car it had goes.
+            other.FindAbility<CarSwitch>().SwitchToCar();
             CarRoot otherCar = other.Data.CurrentCar;
             game.Frames(0.1f);
+            Assert.True(firstCar == null && otherCar != null);
 
             game.Run("leave 2", "wait 0.1");
             Assert.True(other == null);
@@ -242,6 +247,9 @@ namespace Tests
         public void J22_ABatchModeServerReloadsCityAfterAnOkOrTimeoutShutdownOnly()
         {
             User peer = NewPlayer();
+            // Spawners that went with earlier tests' games, not with a session, still answer.
+            int Answering() => ((System.Delegate)typeof(PlayerFusionInitToken).GetField("Received", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))?.GetInvocationList().Length ?? 0;
+            int answering = Answering();
             using var game = new TestGame(_server.Url, build: "Gameserver", batchMode: true);
             NetworkRunner Running() => NetworkRunner.Instances.SingleOrDefault();
             game.Until(() => Running() != null);
@@ -261,6 +269,8 @@ namespace Tests
             game.Until(() => Object.FindObjectOfType<CharacterRoot>() != null);
             game.Frames(0.5f);
             Assert.Single(Object.FindObjectsOfType<CharacterRoot>());
+            // Of the three Cities' spawners only the reloaded one still answers tokens.
+            Assert.Equal(answering + 1, Answering());
 
             game.Run("shutdown ServerInRoom", "wait 0.5");
             Assert.Empty(NetworkRunner.Instances);

@@ -118,6 +118,12 @@ namespace Tests
             game.Until(() => game.Shows("Unable to establish master server connection"));
             game.Run("click Okay");
             Assert.False(game.Shows("Unable to establish"));
+            // The next try comes a second later, and a login meanwhile fails in the error box.
+            Assert.Throws<TimeoutException>(() => game.Until(() => game.Shows("Unable to establish"), 0.5f));
+            game.Run("click LoginGuest", "wait 0.1");
+            Assert.False(Loading.IsActive());
+            Assert.True(Active("ErrorBox/Body/Okay"));
+            game.Run("click Okay");
             game.Until(() => game.Shows("Unable to establish master server connection"));
 
             WebApplication server = MasterServer.Program.Create(new[] { "--urls", $"http://127.0.0.1:{port}" });

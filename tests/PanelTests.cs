@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using CharacterLogic;
 using CharacterLogic.NetworkedData;
@@ -9,6 +10,8 @@ using CharacterLogic.PlayerUI.InboxUI;
 using CharacterLogic.PlayerUI.ChatUI;
 using Fusion;
 using LocalSaveSystem;
+using MasterServerConnection;
+using MasterServerConnection.SignalR.ReceiveOnlyResponses;
 using MasterServerConnection.Models;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
@@ -59,6 +62,15 @@ namespace Tests
             history.ToMessageCreation(ChatType.Club).ForEach(factory.CreateMessage);
             game.Frames(0.2f);
             Assert.Equal(shown, Messages().Count);
+
+            // The session ends and the City comes back: only the new panel takes pushed messages.
+            Func<Delegate[]> handlers = () => ((Delegate)typeof(ChatReceive).GetField("MessageReceived", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(MasterAPI.Receive<ChatReceive>()))?.GetInvocationList() ?? Array.Empty<Delegate>();
+            ChatPanel before = (ChatPanel)Assert.Single(handlers()).Target;
+            game.Run("shutdown");
+            game.Until(() => before == null && handlers().Any(h => h.Target != (object)before));
+            game.Frames(0.2f);
+            Assert.NotSame(before, Assert.Single(handlers()).Target);
         }
 
         [Fact]
@@ -93,6 +105,10 @@ namespace Tests
             game.Run("click Club/Body/Leave");
             game.Until(() => Has("List/Body/Create"));
             Assert.False(ClubTab(game));
+            // A create form left open goes when the panel opens again.
+            game.Run("click List/Body/Create", "click Clubs/Body/Close", "click ClubsButton");
+            game.Until(() => Has("List/Body/Create"));
+            Assert.False(Has("Create/Body/Name"));
             game.Run("click List/Body/Create", "type Create/Body/Name Wasps", "type Create/Body/Tag WAS", "click Create/Body/Create");
             game.Until(() => Has("Club/Body/Leave"));
             Assert.Equal("Wasps [WAS]", TextOf("Club/Body/Name"));

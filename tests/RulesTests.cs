@@ -27,6 +27,18 @@ namespace Tests
         {
             Vector3 position = new Vector3(1.25f, -2f, 30.5f);
             Assert.Equal(position, Vector3Conversion.ToString(position).ToVector3());
+
+            // On a machine whose decimal separator is a comma too.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(position, Vector3Conversion.ToString(position).ToVector3());
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -126,17 +126,21 @@ namespace Tests
         [Fact]
         public void SumoServerStartsInBatchModeAndSpawnsRacersAtThePointsInTheirCars()
         {
-            (int id, string token) first = NewPlayer(), second = NewPlayer();
+            (int id, string token) first = NewPlayer(), second = NewPlayer(), third = NewPlayer();
             using var server = new TestGame(_server.Url, build: "Sumoserver", batchMode: true);
             server.Until(() => Scene == "Sumo" && NetworkRunner.Instances.Count == 1 && !Loading.IsActive());
             Assert.True(NetworkRunner.Instances[0].LocalPlayer.IsNone);
-            server.Run($"join {first.token}");
-            server.Until(() => Character(first.id) != null);
-            server.Run($"join {second.token}");
-            server.Until(() => Character(first.id).Data.CurrentCar != null && Character(second.id)?.Data.CurrentCar != null);
+            // Two players at once: each token is checked with the master server on its own.
+            server.Run($"join {first.token}", $"join {second.token}");
+            server.Until(() => Character(first.id)?.Data.CurrentCar != null && Character(second.id)?.Data.CurrentCar != null);
             Assert.Equal(At("Point1"), Character(first.id).transform.position);
             Assert.Equal(At("Point2"), Character(second.id).transform.position);
             Assert.False(Character(second.id).Data.IsPedestrian);
+
+            // A player who leaves frees the point for the next one.
+            server.Run("leave 1", "wait 0.1", $"join {third.token}");
+            server.Until(() => Character(third.id)?.Data.CurrentCar != null);
+            Assert.Equal(At("Point1"), Character(third.id).transform.position);
         }
 
         [Fact]
@@ -181,6 +185,11 @@ namespace Tests
 
             // The fall ends the duel before the next switch.
             Teleport(me, new Vector3(20, 0, 0));
+            game.Frames(2);
+            Assert.True(game.Shows("YOU LOSE!"));
+
+            // A second fall after the end changes nothing.
+            Teleport(other, new Vector3(20, 0, 0));
             game.Frames(2);
             Assert.True(game.Shows("YOU LOSE!"));
         }

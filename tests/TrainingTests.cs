@@ -92,16 +92,20 @@ namespace Tests
         }
 
         [Fact]
-        public void TheDeathTriggerCostsFiftyAndRestartsTheArenaWhenTooFewBotsRemain()
+        public void TheDeathTriggerEndsEveryEpisodeAndRestartsTheArenaWhenTooFewBotsRemain()
         {
             SumoDeathTrigger death = UnityEngine.Object.FindObjectOfType<SumoDeathTrigger>();
             SumoBot bot = _bots[0];
             bot.EndEpisode();
+            int episodes = 0;
+            Array.ForEach(_bots, b => b.EpisodeBegin += () => episodes++);
             bot.transform.position = death.transform.position;
             typeof(SumoDeathTrigger).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(death, new object[] { bot.GetComponent<Collider>() });
 
-            Assert.Equal(-50f / 50, bot.GetCumulativeReward());
+            // The round ends every bot's episode, so the next round's rewards start from zero.
+            Assert.Equal(2, episodes);
+            Assert.Equal(0f, bot.GetCumulativeReward());
             Assert.False(bot.IsDead);
             Assert.Equal(new Vector3(-4, 0.8f, 0), bot.transform.position);
             Assert.Equal(0.5f, _arena.Timer);

@@ -45,7 +45,7 @@ namespace Extensions
         /// Call this as Vector3Conversion.ToString(v) to get the comma form.
         /// </summary>
         public static string ToString(this Vector3 vector){
-            return $"{vector.x},{vector.y},{vector.z}";
+            return FormattableString.Invariant($"{vector.x},{vector.y},{vector.z}");
         }
     }
 }

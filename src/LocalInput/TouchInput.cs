@@ -102,6 +102,8 @@ namespace LocalInput {
         /// a second one is ignored while a look finger is active.
         /// </summary>
         private void MobileLookDelta() {
+            // A look finger that does not move this frame turns nothing.
+            _lookDelta = Vector2.zero;
             foreach (Touch touch in Input.touches) {
                 if (touch.phase == TouchPhase.Began && touch.position.x > _halfScreenWidth) {
                     if (_lookFingerId == -1)

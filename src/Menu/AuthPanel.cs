@@ -48,12 +48,20 @@ namespace Menu
         private async void  OnLoginGuest()
         {
             Loading.Show();
-            var response = await MasterAPI.Request<UserLogin>().Run();
-            // An empty Error string counts as success; any other text is passed to the error box.
-            if (response.Error == "")
-                SuccessLogin(response.Payload);
-            else
-                ErrorLogin(response.Error);
+            try
+            {
+                var response = await MasterAPI.Request<UserLogin>().Run();
+                // An empty Error string counts as success; any other text is passed to the error box.
+                if (response.Error == "")
+                    SuccessLogin(response.Payload);
+                else
+                    ErrorLogin(response.Error);
+            }
+            catch (System.Exception e)
+            {
+                // No connection, or the send failed: the failure goes to the error box too.
+                ErrorLogin(e.Message);
+            }
         }
 
         private void        SuccessLogin(User userData)

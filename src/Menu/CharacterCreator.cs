@@ -1,9 +1,9 @@
 /*
  * Edits the local user's appearance and nickname. Each SkinIDSwitcher reports part changes, which
  * are folded into Current and previewed through the skin loader; enabling the panel reloads the
- * nickname and skin from LocalData. Done pushes a changed skin to the master server, then
- * validates and submits a changed nickname. It returns to the menu panel only when the nickname is
- * unchanged or accepted.
+ * nickname and skin from LocalData. Done pushes a changed skin to the master server (a refusal
+ * shows in the error box and stops there), then validates and submits a changed nickname. It
+ * returns to the menu panel only when the nickname is unchanged or accepted.
  */
 using System.Collections.Generic;
 using LocalSaveSystem;
@@ -69,7 +69,12 @@ namespace Menu
             // request.
             if (LocalData.User.GetSkinData != Current)
             {
-                await MasterAPI.Request<UserSetSkinData>().SetSkinData(Current).Run();
+                var skinResponse = await MasterAPI.Request<UserSetSkinData>().SetSkinData(Current).Run();
+                if (skinResponse.Error != "")
+                {
+                    ErrorBox.Show(skinResponse.Error);
+                    return;
+                }
                 LocalData.User.SkinData = Current.AsString();
             }
 

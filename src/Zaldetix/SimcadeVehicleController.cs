@@ -563,7 +563,7 @@ namespace Zaldetix {
             float wheelRotation = Vector3.Dot(velToRot, wheelDirection) / wheelRadius * Runner.DeltaTime * Mathf.Rad2Deg;
 
             var maxSpeedWheelRot = Mathf.Sign(Vector3.Dot(velToRot, wheelDirection)) * Settings.MaxSpeed /
-                                   wheelRadius * Time.deltaTime * Mathf.Rad2Deg;
+                                   wheelRadius * Runner.DeltaTime * Mathf.Rad2Deg;
 
             // Get the wheel mesh to rotate in applicable manner
             var localWheelMesh = wheel.GetChild(0);
@@ -608,7 +608,7 @@ namespace Zaldetix {
         // Body Animation
         private void BodyAnimation()
         {
-            var acceleration = (rb.velocity - _lastVelocity) / Time.deltaTime;
+            var acceleration = (rb.velocity - _lastVelocity) / Runner.DeltaTime;
             acceleration = Vector3.ProjectOnPlane(acceleration, transform.up);
             acceleration = transform.InverseTransformDirection(acceleration);
             _lastVelocity = rb.velocity;

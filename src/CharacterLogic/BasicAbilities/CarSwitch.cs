@@ -77,13 +77,15 @@ namespace CharacterLogic.BasicAbilities
         }
 
         /// <summary>
-        /// Spawns a new car at the character's own position on every call by the state authority
-        /// and stores it in Data.CurrentCar.
+        /// Spawns a new car at the character's own position on every call by the state authority,
+        /// despawning the one it had, and stores it in Data.CurrentCar.
         /// </summary>
         public void SwitchToCar()
         {
             if (HasStateAuthority)
             {
+                if (Data.CurrentCar != null)
+                    Runner.Despawn(Data.CurrentCar.Object);
                 Data.CurrentCar = Runner.Spawn(_carPrefab, transform.position, Quaternion.identity);
                 Data.CurrentCar.Owner = Character;
                 Data.IsPedestrian = false;

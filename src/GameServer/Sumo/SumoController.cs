@@ -27,6 +27,7 @@ namespace GameServer.Sumo {
         [Networked] private bool GameEnded { get; set; }
 
         private bool _spawned;
+        private bool _resultShown;
 
         private void Awake() {
             BootSceneLoader.SetLoadSceneName("City");
@@ -131,6 +132,12 @@ namespace GameServer.Sumo {
 
         [Rpc(Channel = RpcChannel.Reliable)]
         private void RPC_Endgame(CharacterRoot loser) {
+            // The first loser decides the duel; a later death event leaves the result as it is.
+            if (_resultShown) {
+                return;
+            }
+
+            _resultShown = true;
             GameEnded = true;
             Debug.Log("Game ended!");
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
@@ -13,7 +14,8 @@ namespace MasterServerConnection.SignalR
         private Action<string> Error;
         private Action<T> Success;
         protected abstract string Method { get; }
-        private TaskCompletionSource<Response<T>> _tcs;
+        // The callers of the sent requests not yet answered, in the order sent, which the answers keep.
+        private readonly List<TaskCompletionSource<Response<T>>> _pending = new();
 
         public void SetConnection(HubConnection connection)
         {
@@ -24,9 +26,19 @@ namespace MasterServerConnection.SignalR
 
         public async Task<Response<T>> Run()
         {
-            _tcs = new TaskCompletionSource<Response<T>>();
-            await ConnectionSend();
-            return await _tcs.Task;
+            var tcs = new TaskCompletionSource<Response<T>>();
+            lock (_pending) _pending.Add(tcs);
+            try
+            {
+                await ConnectionSend();
+            }
+            catch
+            {
+                // Nothing was sent, so no answer will come for this caller.
+                lock (_pending) _pending.Remove(tcs);
+                throw;
+            }
+            return await tcs.Task;
         }
 
         protected readonly JsonSerializerSettings JsonSettings = new ()
@@ -49,7 +61,13 @@ namespace MasterServerConnection.SignalR
                 Debug.Log("Success");
                 Success?.Invoke(asset.Payload);
             }
-            _tcs.SetResult(asset);
+            TaskCompletionSource<Response<T>> tcs;
+            lock (_pending)
+            {
+                tcs = _pending[0];
+                _pending.RemoveAt(0);
+            }
+            tcs.SetResult(asset);
         }
 
         public Request<T> OnError(Action<string> onError)

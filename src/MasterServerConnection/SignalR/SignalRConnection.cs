@@ -88,6 +88,7 @@ namespace MasterServerConnection.SignalR
                     Menu.Loading.Hide();
                     Menu.ErrorBox.Show("Unable to establish master server connection :c");
                     Debug.LogException(e);
+                    await UniTask.Delay(TimeSpan.FromSeconds(1));
                 }
             }
         }

@@ -42,6 +42,12 @@ namespace CharacterLogic.PlayerUI.ChatUI
             InitialLoad();
         }
 
+        private void OnDestroy()
+        {
+            // A panel gone with its session takes no more pushed messages.
+            MasterAPI.Receive<ChatReceive>().MessageReceived -= ChatMessageReceived;
+        }
+
         private void Update()
         {
             // Checked every frame so the club tab disappears right after leaving a club, and a

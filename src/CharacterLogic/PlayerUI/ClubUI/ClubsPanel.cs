@@ -70,6 +70,7 @@ namespace CharacterLogic.PlayerUI.ClubUI
             _club.Hide();
             _noClub.Hide();
             _error.Hide();
+            _create.Hide();
             ALoad();
         }
 

@@ -111,14 +111,12 @@ namespace CharacterLogic.PlayerUI.InboxUI
             {
                 if (CharacterRoot.Data.RacesData.RaceRequests.All(r => r.RoomName != requestToDelete.Data.RoomName))
                 {
-                    // Destroy is deferred, so the second sweep only cleans up entries already
-                    // destroyed earlier. Entries destroyed here stay in the list until a later
-                    // load.
+                    // Destroy is deferred, so the second sweep drops these entries by their room too.
                     Destroy(requestToDelete.gameObject);
                 }
             }
 
-            _raceRequests.RemoveAll(r => r == null || r.gameObject == null);
+            _raceRequests.RemoveAll(r => r == null || r.gameObject == null || CharacterRoot.Data.RacesData.RaceRequests.All(d => d.RoomName != r.Data.RoomName));
             foreach (var requestData in CharacterRoot.Data.RacesData.RaceRequests)
             {
                 if (_raceRequests.All(r => r.Data.RoomName != requestData.RoomName))
@@ -175,7 +173,7 @@ namespace CharacterLogic.PlayerUI.InboxUI
                 }
                 _invitations.Clear();
                 ShowContent();
-                _empty.SetActive(true);
+                _empty.SetActive(_raceRequests.Count == 0);
             }
 
             UpdateNotificationsAmount();
@@ -201,7 +199,7 @@ namespace CharacterLogic.PlayerUI.InboxUI
                 }
                 Destroy(_invitations[clubId].gameObject);
                 _invitations.Remove(clubId);
-                if (_invitations.Count == 0)
+                if (_invitations.Count == 0 && _raceRequests.Count == 0)
                 {
                     _empty.SetActive(true);
                 }

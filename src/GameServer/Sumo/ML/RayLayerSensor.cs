@@ -67,7 +67,7 @@ namespace GameServer.Sumo.ML
             // value table.
             if (Physics.SphereCast(position, _raySetting.Radius, direction, out RaycastHit hit, _raySetting.Length, _targetLayerMask))
             {
-                return _layerValue[hit.transform.gameObject.layer];
+                return _layerValue[hit.collider.gameObject.layer];
             }
 
             // -1 marks a ray that hit nothing within Length.

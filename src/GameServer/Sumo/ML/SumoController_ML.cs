@@ -50,9 +50,13 @@ namespace GameServer.Sumo.ML
                 bot.SetReward(-50);
                 bot.Died();
                 // With a single bot, its own death leaves 0 alive, which is ≤ 1, so the arena
-                // restarts at once.
+                // restarts at once, and every episode is ended before the reset.
                 if(_spawner.Bots.Count(c => !c.IsDead) <= 1)
-                   Restart();
+                {
+                    foreach (var item in _spawner.Bots)
+                        item.EndEpisode();
+                    Restart();
+                }
             };
             _currentTriggerScale = _initialTriggerScale;
         }

@@ -16,7 +16,7 @@ namespace MasterServerConnection.SignalR.UserRequests
         
         protected override Task ConnectionSend()
         {
-            return Connection.SendAsync(Method, _lastPosition.ToString());
+            return Connection.SendAsync(Method, Extensions.Vector3Conversion.ToString(_lastPosition));
         }
     }
 }
