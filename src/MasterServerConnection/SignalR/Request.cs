@@ -21,6 +21,12 @@ namespace MasterServerConnection.SignalR
         {
             Connection = connection;
             Connection.On<string>(Method, OnRequest);
+            // Answers to the requests sent before a lost connection never come.
+            Connection.Reconnecting += _ =>
+            {
+                lock (_pending) _pending.Clear();
+                return Task.CompletedTask;
+            };
         }
         protected abstract Task ConnectionSend();
 
