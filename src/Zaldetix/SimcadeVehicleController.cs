@@ -195,8 +195,8 @@ namespace Zaldetix {
 
         #endregion
 
-        private float _ackermennLeftAngle { get; set; }
-        private float _ackermennRightAngle { get; set; }
+        private float _ackermannLeftAngle { get; set; }
+        private float _ackermannRightAngle { get; set; }
 
         private float MaxSpringDistance { get; set; }
 
@@ -450,17 +450,17 @@ namespace Zaldetix {
             Vector3 wheelHitNormal = wheelHit.normal;
 
             // Get wheel friction, Take local velocities, and zero out vertical axes velocity
-            Vector3 lateralFrictionFroce = wheel.InverseTransformDirection(rb.GetPointVelocity(hardPoint)).x * wheel.right;
+            Vector3 lateralFrictionForce = wheel.InverseTransformDirection(rb.GetPointVelocity(hardPoint)).x * wheel.right;
             Vector3 zFrictionForce = wheel.InverseTransformDirection(rb.GetPointVelocity(hardPoint)).z * wheel.forward;
 
             // Get wheel slip coefficient as a measurement of sideways friction
-            _slipCoeff[wheelNum] = lateralFrictionFroce.magnitude / (lateralFrictionFroce.magnitude + Mathf.Clamp(zFrictionForce.magnitude, .1f, zFrictionForce.magnitude));
+            _slipCoeff[wheelNum] = lateralFrictionForce.magnitude / (lateralFrictionForce.magnitude + Mathf.Clamp(zFrictionForce.magnitude, .1f, zFrictionForce.magnitude));
             
             // Cancel out sideways velocity
-            Vector3 lateralCancelVelocity = (-Vector3.ProjectOnPlane(lateralFrictionFroce, wheelHitNormal)) / Runner.DeltaTime;
+            Vector3 lateralCancelVelocity = (-Vector3.ProjectOnPlane(lateralFrictionForce, wheelHitNormal)) / Runner.DeltaTime;
 
             // If no input, less or equal side friction
-            Vector3 lateralFriction = -lateralFrictionFroce.normalized * (sForce * Settings.FrictionCoefficient * Settings.SideFrictionCurve.Evaluate(_slipCoeff[wheelNum]));
+            Vector3 lateralFriction = -lateralFrictionForce.normalized * (sForce * Settings.FrictionCoefficient * Settings.SideFrictionCurve.Evaluate(_slipCoeff[wheelNum]));
 
             // Clamp application of force equal and opposite to cancelVelocity but clamp it if it'll overshoot
             float mass = rb.mass;
@@ -498,16 +498,16 @@ namespace Zaldetix {
             switch (steeringInput)
             {
                 case > 0:
-                    _ackermennLeftAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius + _rearTrack / 2)) * steeringInput;
-                    _ackermennRightAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius - _rearTrack / 2)) * steeringInput;
+                    _ackermannLeftAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius + _rearTrack / 2)) * steeringInput;
+                    _ackermannRightAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius - _rearTrack / 2)) * steeringInput;
                     break;
                 case < 0:
-                    _ackermennLeftAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius - _rearTrack / 2)) * steeringInput;
-                    _ackermennRightAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius + _rearTrack / 2)) * steeringInput;
+                    _ackermannLeftAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius - _rearTrack / 2)) * steeringInput;
+                    _ackermannRightAngle = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius + _rearTrack / 2)) * steeringInput;
                     break;
                 default:
-                    _ackermennLeftAngle = 0;
-                    _ackermennRightAngle = 0;
+                    _ackermannLeftAngle = 0;
+                    _ackermannRightAngle = 0;
                     break;
             }
 
@@ -517,16 +517,16 @@ namespace Zaldetix {
                 var up = t.up;
                 var forward = t.forward;
                 // Get the angle between the velocity + car forwards direction
-                _ackermennLeftAngle += Vector3.SignedAngle(forward, rb.velocity + forward, up);
-                _ackermennLeftAngle = Mathf.Clamp(_ackermennLeftAngle, -70, 70);
+                _ackermannLeftAngle += Vector3.SignedAngle(forward, rb.velocity + forward, up);
+                _ackermannLeftAngle = Mathf.Clamp(_ackermannLeftAngle, -70, 70);
                 
-                _ackermennRightAngle += Vector3.SignedAngle(forward, rb.velocity + forward, up);
-                _ackermennRightAngle = Mathf.Clamp(_ackermennRightAngle, -70, 70);
+                _ackermannRightAngle += Vector3.SignedAngle(forward, rb.velocity + forward, up);
+                _ackermannRightAngle = Mathf.Clamp(_ackermannRightAngle, -70, 70);
             }
             
             // set the wheel steer angles
-            WheelsLocalYRotations.Set(0 ,_ackermennLeftAngle * Settings.TurnCurve.Evaluate(LocalVehicleVelocity.z / Settings.MaxSpeed));
-            WheelsLocalYRotations.Set(1 , _ackermennRightAngle * Settings.TurnCurve.Evaluate(LocalVehicleVelocity.z / Settings.MaxSpeed)); // Multiply with steerCurve
+            WheelsLocalYRotations.Set(0 ,_ackermannLeftAngle * Settings.TurnCurve.Evaluate(LocalVehicleVelocity.z / Settings.MaxSpeed));
+            WheelsLocalYRotations.Set(1 , _ackermannRightAngle * Settings.TurnCurve.Evaluate(LocalVehicleVelocity.z / Settings.MaxSpeed)); // Multiply with steerCurve
         }
 
         // Updates Wheel visuals
@@ -545,9 +545,8 @@ namespace Zaldetix {
                      finalPos = Vector3.Lerp(new Vector3(hardPointPosition.x, wheel.localPosition.y, hardPointPosition.z),
                         (hardPointPosition + (Vector3.up * (wheelRadius))  - Vector3.up * (hitDistance)), 0.1f);
                 }
-                var hardPointPosition1 = hardPoint.localPosition;
-                if (finalPos.y > hardPointPosition1.y + wheelRadius + maxWheelTravel - MaxSpringDistance)
-                    finalPos.y = hardPointPosition1.y + wheelRadius + maxWheelTravel - MaxSpringDistance;
+                if (finalPos.y > hardPoint.localPosition.y + wheelRadius + maxWheelTravel - MaxSpringDistance)
+                    finalPos.y = hardPoint.localPosition.y + wheelRadius + maxWheelTravel - MaxSpringDistance;
                 wheel.localPosition = finalPos;
             }
             else
@@ -613,12 +612,12 @@ namespace Zaldetix {
             acceleration = transform.InverseTransformDirection(acceleration);
             _lastVelocity = rb.velocity;
 
-            var temp1 = VehicleBody.localRotation;
+            var bodyRotation = VehicleBody.localRotation;
 
-            temp1 = Quaternion.Lerp(temp1, Quaternion.Euler(Mathf.Clamp(-acceleration.z / 10f, -_forwardBodyTilt , _forwardBodyTilt),0, 
+            bodyRotation = Quaternion.Lerp(bodyRotation, Quaternion.Euler(Mathf.Clamp(-acceleration.z / 10f, -_forwardBodyTilt , _forwardBodyTilt),0, 
                Mathf.Clamp( acceleration.x / 5, -_sidewaysBodyTilt, _sidewaysBodyTilt)), 0.1f);
-            VehicleBody.localRotation = temp1;
-            BodyLocalRotation = temp1;
+            VehicleBody.localRotation = bodyRotation;
+            BodyLocalRotation = bodyRotation;
         }
         //Checks how many wheels are grounded
         private void GroundedCheckPerWheel(bool wheelIsGrounded)

@@ -81,8 +81,8 @@ namespace CharacterLogic.NetworkedData {
 
             // Every instance receives the acceptance; each one decides itself whether its player
             // takes part.
-            foreach (CharacterRacesData _characterRacesData in _all) {
-                _characterRacesData.RPC_RaceAccepted(data);
+            foreach (CharacterRacesData racesData in _all) {
+                racesData.RPC_RaceAccepted(data);
             }
         }
 

@@ -47,7 +47,7 @@ namespace CharacterLogic.PlayerUI
         /// than an empty string is treated as a failure, which means a null Error also counts as
         /// one.
         /// </summary>
-        private async void ALoad()
+        private async void LoadAsync()
         {
             Response<User> userResponse = await MasterAPI.Request<UserGetById>()
                .SetId(_userId)
@@ -119,7 +119,7 @@ namespace CharacterLogic.PlayerUI
         }
         protected override void Load()
         {
-            ALoad();
+            LoadAsync();
         }
     }
     [RequireComponent(typeof(Button))]

@@ -55,17 +55,17 @@ namespace MasterServerConnection.SignalR
         
         private void OnRequest(string json)
         {
-            var asset = JsonConvert.DeserializeObject<Response<T>>(json, JsonSettings);
+            var response = JsonConvert.DeserializeObject<Response<T>>(json, JsonSettings);
             Debug.Log("BE Response:" + json);
-            if (asset.Error != "")
+            if (response.Error != "")
             {
-                Debug.Log("Error:" + asset.Error);
-                Error?.Invoke(asset.Error);
+                Debug.Log("Error:" + response.Error);
+                Error?.Invoke(response.Error);
             }
             else
             {
                 Debug.Log("Success");
-                Success?.Invoke(asset.Payload);
+                Success?.Invoke(response.Payload);
             }
             TaskCompletionSource<Response<T>> tcs;
             lock (_pending)
@@ -73,7 +73,7 @@ namespace MasterServerConnection.SignalR
                 tcs = _pending[0];
                 _pending.RemoveAt(0);
             }
-            tcs.SetResult(asset);
+            tcs.SetResult(response);
         }
 
         public Request<T> OnError(Action<string> onError)

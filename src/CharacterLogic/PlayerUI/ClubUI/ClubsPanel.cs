@@ -71,14 +71,14 @@ namespace CharacterLogic.PlayerUI.ClubUI
             _noClub.Hide();
             _error.Hide();
             _create.Hide();
-            ALoad();
+            LoadAsync();
         }
 
         /// <summary>
         /// Players with ClubId 0 get the browsable list; anyone else gets their own club, which is
         /// also cached in local save data.
         /// </summary>
-        private async void ALoad()
+        private async void LoadAsync()
         {
             if (LocalSaveSystem.LocalData.User.ClubId == 0)
             {
@@ -193,7 +193,7 @@ namespace CharacterLogic.PlayerUI.ClubUI
             }
             else
             {
-                // Local state is cleared before Show() so ALoad sees ClubId 0 and shows the club
+                // Local state is cleared before Show() so LoadAsync sees ClubId 0 and shows the club
                 // list.
                 LocalSaveSystem.LocalData.User.ClubId = 0;
                 LocalSaveSystem.LocalData.User.Club = null;

@@ -29,9 +29,9 @@ namespace CharacterLogic.PlayerUI.InboxUI
         {
             var invitationsAmount = (LocalData.User.ClubInvitations == null ? 0 : LocalData.User.ClubInvitations.Count);
             var raceRequestsAmount = CharacterRoot.Data.RacesData.RaceRequests.Count;
-            var amounnt = invitationsAmount + raceRequestsAmount;
-            _amountOfNotifications.text = amounnt.ToString();
-            _notificationIcon.SetActive(amounnt > 0);
+            var amount = invitationsAmount + raceRequestsAmount;
+            _amountOfNotifications.text = amount.ToString();
+            _notificationIcon.SetActive(amount > 0);
         }
 
         /// <summary>
@@ -50,11 +50,11 @@ namespace CharacterLogic.PlayerUI.InboxUI
         /// </summary>
         protected override void Load()
         {
-            ALoad().Forget();
+            LoadAsync().Forget();
             _error.SetCallback(Load);
         }
 
-        private async UniTaskVoid ALoad()
+        private async UniTaskVoid LoadAsync()
         {
             // Any failed club fetch stops the load, and race requests are then not refreshed.
             if(!await TryLoadClubInvitations())
@@ -87,11 +87,11 @@ namespace CharacterLogic.PlayerUI.InboxUI
                     // Keyed by club id, so duplicate ids create only one entry.
                     if (!_invitations.ContainsKey(clubId))
                     {
-                        var i = Instantiate(_invitationPrefab, _root);
-                        i.SetData(clubResponse.Payload);
-                        _invitations.Add(clubId, i);
-                        i.Accept += OnClubInviteAccept;
-                        i.Reject += OnClubInviteReject;
+                        var invitation = Instantiate(_invitationPrefab, _root);
+                        invitation.SetData(clubResponse.Payload);
+                        _invitations.Add(clubId, invitation);
+                        invitation.Accept += OnClubInviteAccept;
+                        invitation.Reject += OnClubInviteReject;
                     }
                 }
                 ShowContent();
@@ -121,11 +121,11 @@ namespace CharacterLogic.PlayerUI.InboxUI
             {
                 if (_raceRequests.All(r => r.Data.RoomName != requestData.RoomName))
                 {
-                    var i = Instantiate(_raceRequestPrefab, _root);
-                    i.SetData(requestData);
-                    _raceRequests.Add(i);
-                    i.RaceAccepted += OnRaceAccepted;
-                    i.RaceRejected += OnRaceRejected;
+                    var raceRequest = Instantiate(_raceRequestPrefab, _root);
+                    raceRequest.SetData(requestData);
+                    _raceRequests.Add(raceRequest);
+                    raceRequest.RaceAccepted += OnRaceAccepted;
+                    raceRequest.RaceRejected += OnRaceRejected;
                 }
             }
         }
@@ -167,9 +167,9 @@ namespace CharacterLogic.PlayerUI.InboxUI
                 LocalData.User.Club = club;
                 // Propagates the new club over the network so other clients see it.
                 CharacterRoot.Data.ClubsData.RPC_UpdateClub(club.AsNetwork());
-                foreach (var i in _invitations)
+                foreach (var invitation in _invitations)
                 {
-                    Destroy(i.Value.gameObject);
+                    Destroy(invitation.Value.gameObject);
                 }
                 _invitations.Clear();
                 ShowContent();

@@ -92,18 +92,18 @@ namespace CharacterLogic.PlayerUI.ClubUI.SubPanels
 
             // Removals are collected and applied after the loop, because removing from the
             // dictionary while enumerating its Keys would throw.
-            List<int> _destroyedProfiles = new List<int>();
+            List<int> destroyedProfiles = new List<int>();
 
             foreach(int key in _profiles.Keys)
             {
                 if(clubData.Members.All(m => m.Id != key))
                 {
                     Destroy(_profiles[key].gameObject);
-                    _destroyedProfiles.Add(key);
+                    destroyedProfiles.Add(key);
                 }
             }
 
-            foreach(int id in _destroyedProfiles)
+            foreach(int id in destroyedProfiles)
             {
                 _profiles.Remove(id);
             }

@@ -30,31 +30,31 @@ namespace CharacterLogic.PlayerUI.ClubUI.SubPanels
 
         public NoClubSubPanel SetClubsList(List<Club> clubsData)
         {
-            foreach(var clubProfile in clubsData)
+            foreach(var club in clubsData)
             {
                 // Clubs with id 0 get no row here.
-                if (clubProfile.Id == 0)
+                if (club.Id == 0)
                     continue;
 
                 ClubSmallProfile profile;
 
-                if (_clubProfiles.ContainsKey(clubProfile.Id))
+                if (_clubProfiles.ContainsKey(club.Id))
                 {
-                    profile = _clubProfiles[clubProfile.Id];
+                    profile = _clubProfiles[club.Id];
                 }
                 else
                 {
                     profile = Instantiate(_prefab, _root);
                     profile.Click += OnClubClick;
-                    _clubProfiles.Add(clubProfile.Id, profile);
+                    _clubProfiles.Add(club.Id, profile);
                 }
 
-                profile.Refresh(clubProfile);
+                profile.Refresh(club);
             }
 
             // Collected first and removed afterwards, since the Keys collection cannot change
             // during enumeration.
-            List<int> _destroyedProfiles = new List<int>();
+            List<int> destroyedProfiles = new List<int>();
 
             foreach (int key in _clubProfiles.Keys)
             {
@@ -63,11 +63,11 @@ namespace CharacterLogic.PlayerUI.ClubUI.SubPanels
                 if (clubsData.All(c => c.Id != key))
                 {
                     Destroy(_clubProfiles[key].gameObject);
-                    _destroyedProfiles.Add(key);
+                    destroyedProfiles.Add(key);
                 }
             }
 
-            foreach (int id in _destroyedProfiles)
+            foreach (int id in destroyedProfiles)
             {
                 _clubProfiles.Remove(id);
             }
