@@ -70,7 +70,7 @@ namespace GameServer {
             foreach (KeyValuePair<PlayerRef, PlayerFusionInitToken> kvp in _tokens) {
                 if (!Runner.IsPlayerValid(kvp.Key)) {
                     PlayerFusionInitToken token = _tokens[kvp.Key];
-                    _ = _tokens.Remove(kvp.Key);
+                    _tokens.Remove(kvp.Key);
                     if (token != null) {
                         Runner.Despawn(token.Object);
                     }
@@ -79,7 +79,7 @@ namespace GameServer {
                         break;
                     }
 
-                    _ = _characters.Remove(kvp.Key);
+                    _characters.Remove(kvp.Key);
                     if (!character) {
                         break;
                     }
@@ -100,12 +100,9 @@ namespace GameServer {
         /// string means the request succeeded.
         /// </summary>
         private async void OnTokenReceived(PlayerFusionInitToken token) {
-            string tokenStr = token.Token.ToString();
-
-
             Response<User> result = await MasterAPI
                 .Request<UserGet>()
-                .SetToken(tokenStr)
+                .SetToken(token.Token.ToString())
                 .Run();
 
             if (result.Error == "") {

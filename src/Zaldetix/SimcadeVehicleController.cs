@@ -598,7 +598,7 @@ namespace Zaldetix {
             // Skidmarks
             _skidTotal[wheelId] = wheelIsGrounded ? 
                 Mathf.MoveTowards(_skidTotal[wheelId], (_forwardSlip[wheelId] + _slipCoeff[wheelId]) / 2, 0.05f) :
-                _skidTotal[wheelId] = 0.0f;
+                0.0f;
             
             WheelsRotations.Set(wheelId, localWheelMesh.localRotation);
             WheelsLocalPosition.Set(wheelId, wheel.localPosition);
@@ -622,7 +622,7 @@ namespace Zaldetix {
         //Checks how many wheels are grounded
         private void GroundedCheckPerWheel(bool wheelIsGrounded)
         {
-            if (wheelIsGrounded == true)
+            if (wheelIsGrounded)
             {
                 _numberOfGroundedWheels += 1;
             }

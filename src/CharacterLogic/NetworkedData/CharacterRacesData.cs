@@ -99,7 +99,7 @@ namespace CharacterLogic.NetworkedData {
 
         [Rpc]
         private void RPC_RaceAccepted(RaceRequestData data) {
-            Debug.Log($"RPC_RaceAccepted");
+            Debug.Log("RPC_RaceAccepted");
             if (IsPendingRequest(data) == false)
                 return;
 

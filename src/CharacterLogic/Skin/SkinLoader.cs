@@ -68,10 +68,8 @@ namespace CharacterLogic.Skin
             foreach (var part in parts)
             {
                 var partNumber = data.GetByType(part.Type);
-                // A non-short-circuit & is used, but both operands are plain comparisons, so the
-                // result equals &&. For example, with 3 skins, ids 0..2 are valid and 3 or -1 fall
-                // back to skin 0.
-                var notEmptySkin = partNumber < part.Skins.Count & partNumber >= 0;
+                // With 3 skins, ids 0..2 are valid and 3 or -1 fall back to skin 0.
+                var notEmptySkin = partNumber < part.Skins.Count && partNumber >= 0;
                 if (notEmptySkin)
                 {
                     // Skips toggling when the id is unchanged, so a repeated call does not

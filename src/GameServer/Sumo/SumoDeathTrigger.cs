@@ -25,7 +25,7 @@ namespace GameServer.Sumo
             if (root != null)
             {
                 PlayerDied?.Invoke(root.Owner);
-                Debug.Log($"Player DIED!");
+                Debug.Log("Player DIED!");
             }
 
             SumoBot bot = other.GetComponentInParent<SumoBot>();

@@ -38,7 +38,7 @@ namespace MasterServerConnection.Models
         {
             if (!HasClub()) return false;
             if (!Club.IsPresident(Id) && !Club.IsVice(Id)) return false;
-            return Club!.Members.Count < Club.MaxMembers;
+            return Club.Members.Count < Club.MaxMembers;
         }
         
     }

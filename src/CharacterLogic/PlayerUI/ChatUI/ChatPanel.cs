@@ -125,7 +125,7 @@ namespace CharacterLogic.PlayerUI.ChatUI
 
         private async void SendGlobalMessage(string msg)
         {
-            await MasterAPI.Request<ChatSend>().SetData(msg, ChatPanel.GLOBAL_CHAT_ID).Run();
+            await MasterAPI.Request<ChatSend>().SetData(msg, GLOBAL_CHAT_ID).Run();
         }
 
         private void OnGlobalChatButtonClick()

@@ -27,7 +27,7 @@ namespace CharacterLogic.PlayerUI.InboxUI
 
         public void UpdateNotificationsAmount()
         {
-            var invitationsAmount = (LocalData.User.ClubInvitations == null ? 0 : LocalData.User.ClubInvitations.Count);
+            var invitationsAmount = LocalData.User.ClubInvitations == null ? 0 : LocalData.User.ClubInvitations.Count;
             var raceRequestsAmount = CharacterRoot.Data.RacesData.RaceRequests.Count;
             var amount = invitationsAmount + raceRequestsAmount;
             _amountOfNotifications.text = amount.ToString();
@@ -141,8 +141,7 @@ namespace CharacterLogic.PlayerUI.InboxUI
 
         private async void OnClubInviteAccept(Club club)
         {
-            // The loading state is shown only for appearance. The comment next to the call says
-            // the same.
+            // The loading state is shown only for appearance.
             ShowLoading();//просто для виду
             var dto = new ClubJoinDto()
             {

@@ -83,7 +83,7 @@ namespace GameServer.Sumo.ML
             BestDistance = InitialDistance;
         }
 
-        public float InitialDistance => (Vector3.Distance(SpawnPosition, _agent.CurrentWinPosition));
+        public float InitialDistance => Vector3.Distance(SpawnPosition, _agent.CurrentWinPosition);
 
 
         float CurrentDistance => Vector3.Distance(_controller.transform.position, _agent.CurrentWinPosition);

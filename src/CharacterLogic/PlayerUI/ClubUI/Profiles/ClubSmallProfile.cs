@@ -33,7 +33,7 @@ namespace CharacterLogic.PlayerUI.ClubUI.Profiles
             _membersAmount.text = $"{clubData.Members.Count}/{clubData.MaxMembers}";
             _clubName.text = clubData.FullName;
             _clubTag.text = clubData.Tag;
-            _openedClosed.text = clubData.Closed ? $"<color=red>closed</color>" : $"<color=green>opened</color>";
+            _openedClosed.text = clubData.Closed ? "<color=red>closed</color>" : "<color=green>opened</color>";
         }
     }
 }
