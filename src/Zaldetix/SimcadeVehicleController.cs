@@ -493,7 +493,7 @@ namespace Zaldetix {
         private void AckermannSteering(float steeringInput)
         {
             // Ackermann Logic
-            float turnRadius = _wheelBase / Mathf.Tan(Settings.MaxTurnAngle / 57.29578f);
+            float turnRadius = _wheelBase / Mathf.Tan(Settings.MaxTurnAngle / Mathf.Rad2Deg);
 
             switch (steeringInput)
             {

@@ -235,7 +235,7 @@ namespace GameServer.Sumo.ML
         /// </summary>
         private void AckermannSteering(float steeringInput)
         {
-            float turnRadius = _wheelBase / Mathf.Tan(Settings.MaxTurnAngle / 57.29578f);
+            float turnRadius = _wheelBase / Mathf.Tan(Settings.MaxTurnAngle / Mathf.Rad2Deg);
             float inner = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius - _rearTrack / 2)) * steeringInput;
             float outer = Mathf.Rad2Deg * Mathf.Atan(_wheelBase / (turnRadius + _rearTrack / 2)) * steeringInput;
             float left = steeringInput > 0 ? outer : inner;

@@ -8,9 +8,10 @@ namespace UnityEngine
     /// </summary>
     public static class Mathf
     {
-        public const float Rad2Deg = 180f / MathF.PI;
-
         public const float Deg2Rad = MathF.PI / 180f;
+
+        // The engine's value, 57.29578f.
+        public const float Rad2Deg = 1f / Deg2Rad;
 
         public static float Abs(float f) => MathF.Abs(f);
 
