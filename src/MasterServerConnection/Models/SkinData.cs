@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Fusion;
 using UnityEngine;
-using UnityEngine.Playables;
 using Random = UnityEngine.Random;
 
 namespace MasterServerConnection.Models

@@ -7,7 +7,6 @@ using MasterServerConnection.SignalR.ReceiveOnlyResponses;
 using MasterServerConnection.SignalR.UserRequests;
 using Microsoft.AspNetCore.SignalR.Client;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace MasterServerConnection.SignalR
 {

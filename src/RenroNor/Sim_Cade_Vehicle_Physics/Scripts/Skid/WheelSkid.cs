@@ -2,7 +2,6 @@
  * Turns a wheel's skid value, set from outside, into skid marks, tyre smoke and sound.
  */
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace RenroNor.Sim_Cade_Vehicle_Physics.Scripts.Skid
 {
