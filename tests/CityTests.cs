@@ -1,4 +1,4 @@
-// The City (J10, J11, J13-J16, J22) played through the scenes, and the rules they rest on.
+// The City played through the scenes, and the rules they rest on.
 using System.Linq;
 using CarLogic;
 using CarLogic.Upgrades;
@@ -62,7 +62,7 @@ namespace Tests
         private static void Tap(TestGame game, string button) => game.Run($"press {button}", "wait 0.05", $"release {button}", "wait 0.05");
 
         [Fact]
-        public void J10_J13_PlayerSpawnsAtTheSavedPositionUnderNicknameAndSkinAndAJoinedPlayerLeavesWithItsCar()
+        public void PlayerSpawnsAtTheSavedPositionUnderNicknameAndSkinAndAJoinedPlayerLeavesWithItsCar()
         {
             User peer = NewPlayer();
             using TestGame game = LogIn();
@@ -108,7 +108,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_KeysAndTheJoystickWalkTheJumpButtonJumpsAndAMouseDragTurnsTheCamera()
+        public void KeysAndTheJoystickWalkTheJumpButtonJumpsAndAMouseDragTurnsTheCamera()
         {
             using TestGame game = LogIn();
             Play(game);
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_J15_TheCarComesDrivesBrakesTurnsSkidsAndThePedestrianButtonBringsThePlayerBack()
+        public void TheCarComesDrivesBrakesTurnsSkidsAndThePedestrianButtonBringsThePlayerBack()
         {
             using TestGame game = LogIn();
             Play(game);
@@ -198,7 +198,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_TheGaragesEngineUpgradeRaisesTheTopSpeed()
+        public void TheGaragesEngineUpgradeRaisesTheTopSpeed()
         {
             using TestGame game = LogIn();
             Play(game);
@@ -244,7 +244,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_ABatchModeServerReloadsCityAfterAnOkOrTimeoutShutdownOnly()
+        public void ABatchModeServerReloadsCityAfterAnOkOrTimeoutShutdownOnly()
         {
             User peer = NewPlayer();
             // Spawners that went with earlier tests' games, not with a session, still answer.

@@ -1,4 +1,4 @@
-// The menu's jobs (J1-J9) driven as a player through the Boot and Login scenes.
+// The menu driven as a player through the Boot and Login scenes.
 using System;
 using System.IO;
 using System.Linq;
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_BootPicksLoginOrTheSceneSetBeforehand()
+        public void BootPicksLoginOrTheSceneSetBeforehand()
         {
             BootSceneLoader.SetLoadSceneName("Sumo");
             using (var game = new TestGame(_server.Url))
@@ -99,7 +99,7 @@ namespace Tests
         [Theory]
         [InlineData("Gameserver", "City")]
         [InlineData("Sumoserver", "Sumo")]
-        public void J2_ServerBuildInBatchModeGoesToItsScene(string build, string scene)
+        public void ServerBuildInBatchModeGoesToItsScene(string build, string scene)
         {
             using var game = new TestGame(_server.Url, build: build, batchMode: true);
             EmptyGameScenes();
@@ -108,7 +108,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_MasterServerDownShowsTheErrorAndTheClientRetriesUntilItIsUp()
+        public void MasterServerDownShowsTheErrorAndTheClientRetriesUntilItIsUp()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -145,7 +145,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_J5_J7_J8_GuestLoginGreetsThenContinueAsAfterRestartAndPlayOpensCity()
+        public void GuestLoginGreetsThenContinueAsAfterRestartAndPlayOpensCity()
         {
             using var game = Start();
             Assert.True(game.Shows("AuthPanel/LoginGuest/Label: Login as guest"));
@@ -170,7 +170,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_J9_EditorStepsPartsWithPreviewAndDoneSavesSkinAndNickname()
+        public void EditorStepsPartsWithPreviewAndDoneSavesSkinAndNickname()
         {
             string taken;
             using (var other = Start())

@@ -1,4 +1,4 @@
-// The City's player panels (J12, J17-J20) driven as a player, with a second master-server user on its own connection.
+// The City's player panels driven as a player, with a second master-server user on its own connection.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Races (J21) and the Sumo arena (J23, J24): the local player with a joined player, whose own choices are
+// Races and the Sumo arena: the local player with a joined player, whose own choices are
 // its client's RPCs.
 using System.Linq;
 using BootLogic;
